@@ -1,0 +1,243 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Sirenix.OdinInspector;
+using Localization;
+
+namespace MyLife
+{
+    /// <summary>
+    /// Sells therapy sessions that cost money and, once per year, raise happiness and health.
+    /// </summary>
+    public class TrationalDoctorPanel : Panel
+    {
+        public string Actionname;
+        void Start()
+        {
+            Actionname = string.Empty;
+        }
+
+        /// <summary>
+        /// Maps a therapy index 0–3 to its localized name. Any other value returns the previous
+        /// Actionname unchanged.
+        /// </summary>
+        public string ActionNumber(int type)
+        {
+            switch (type)
+            {
+                case 0:
+                    Actionname = L.GetString("针灸");
+                    break;
+                case 1:
+                    Actionname = L.GetString("按摩");
+                    break;
+                case 2:
+                    Actionname = L.GetString("足疗");
+                    break;
+                case 3:
+                    Actionname = L.GetString("水疗");
+                    break;
+
+            }
+            return Actionname;
+        }
+        /// <summary>
+        /// Takes a 1-based selector (1–4), unlike the 0-based title index used elsewhere. Other
+        /// values do nothing.
+        /// </summary>
+        public void SwitchAlternativeType(int t)
+        {
+            switch (t)
+            {
+                case 1:
+                    AlternativeAction(AlternativeDoctor.Acupuncture);
+                    break;
+                case 2:
+                    AlternativeAction(AlternativeDoctor.Chiropractor);
+                    break;
+                case 3:
+                    AlternativeAction(AlternativeDoctor.HomeopathicDoctor);
+                    break;
+                case 4:
+                    AlternativeAction(AlternativeDoctor.ColonHydrotherapy);
+                    break;
+
+
+            }
+        }
+        void AlternativeAction(AlternativeDoctor alt)
+        {
+            var title1 = L.GetString("参加理疗");
+            var priceVal = L.GetString("费用：¥");
+
+            switch (alt)
+            {
+
+                case AlternativeDoctor.Acupuncture:
+
+                    var ac = L.GetString("针灸");
+                    var accPrice = 59;
+                    var accInfo = L.GetString("今天去做一下") + ac;
+                    // The second argument is the title index that ActionNumber and the happiness
+                    // table in Doit expect. It must stay in step with those switches.
+                    ShowAlternativeDoctor(accPrice, 0, accInfo, priceVal, title1);
+
+                    break;
+                case AlternativeDoctor.Chiropractor:
+                    var ap = L.GetString("按摩");
+                    var apPrice = 113;
+                    var apInfo = L.GetString("今天去做一下") + ap;
+                    ShowAlternativeDoctor(apPrice, 1, apInfo, priceVal, title1);
+
+                    break;
+                case AlternativeDoctor.HomeopathicDoctor:
+                    var fc = L.GetString("足疗");
+                    var fcPrice = 227;
+                    var fcInfo = L.GetString("今天去做一下") + fc;
+                    ShowAlternativeDoctor(fcPrice, 2, fcInfo, priceVal, title1);
+
+
+                    break;
+                case AlternativeDoctor.ColonHydrotherapy:
+                    var shuiliao = L.GetString("水疗");
+                    int shuiliaoPrice = 81;
+                    var shuiliaoInfo = L.GetString("今天去做一下") + shuiliao;
+                    ShowAlternativeDoctor(shuiliaoPrice, 3, shuiliaoInfo, priceVal, title1);
+
+
+                    break;
+            }
+
+
+        }
+
+
+        /// <summary>
+        /// Here title is the 0–3 therapy index, not display text. The ActionNumber call resolves it
+        /// to the name.
+        /// </summary>
+        void ShowAlternativeDoctor(int price, int title, string info, string cast, string doit)
+        {
+
+            GameObject customBg = GameObject.Instantiate<GameObject>(GameCanvas.Instance().CustomDialog, GameCanvas.Instance().DialogContainer);
+
+
+
+
+            Transform dialog = customBg.transform.Find("Dialog");
+            dialog.Find("Header").GetComponent<Text>().text = L.GetString("理疗");
+            dialog.Find("Title").GetComponent<Text>().text = ActionNumber(title);
+            Transform content = dialog.Find("Content");
+
+            Text t1 = GameObject.Instantiate(GameCanvas.Instance().Text, content);
+            t1.text = info;
+
+            Text t2 = GameObject.Instantiate(GameCanvas.Instance().Text, content);
+            t2.text = cast + price;
+
+
+            Transform options = dialog.Find("OptionContainer");
+
+            Button b_sure = GameObject.Instantiate(GameCanvas.Instance().Option, options);
+            // Activated explicitly here. The Option template may be inactive by default, and the
+            // cancel button is not activated.
+            b_sure.gameObject.SetActive(true);
+            b_sure.transform.Find("Text").GetComponent<Text>().text = doit;
+
+            b_sure.GetComponent<Button>().onClick.AddListener(() =>
+            {
+
+                Doit(customBg, price, title);
+
+            });
+
+            Button b_cancel = GameObject.Instantiate(GameCanvas.Instance().Option, options);
+            b_cancel.transform.Find("Text").GetComponent<Text>().text = L.GetString("我再想想");
+            b_cancel.GetComponent<Button>().onClick.AddListener(() =>
+            {
+                DestroyCus(customBg);
+            });
+
+            Dialog.Instance().AddLast(customBg);
+
+        }
+        void DestroyCus(GameObject cus)
+        {
+            Destroy(cus);
+        }
+
+        void Doit(GameObject cus, int price, int title)
+        {
+            // The offer dialog closes before the money check, whichever branch follows.
+            Destroy(cus);
+            if (UserInfo.Instance.Money < price)//没钱去
+            {
+
+                GameObject dialog = GameObject.Instantiate(GameCanvas.Instance().CustomDialogTapDestroy, GameCanvas.Instance().DialogContainer);
+
+                Transform content = dialog.transform.Find("Dialog");
+                content.Find("Header").GetComponent<Text>().text = L.GetString("医疗");
+                content.Find("Title").GetComponent<Text>().text = L.GetString("钱不够");
+                Transform title1 = content.Find("Content");
+                Text line1 = GameObject.Instantiate(GameCanvas.Instance().Text, title1);
+
+                line1.text = L.GetString("你所拥有的钱不足以支付本次理疗的费用") + ActionNumber(title);
+
+                Text cline2 = GameObject.Instantiate(GameCanvas.Instance().Text, title1);
+                cline2.text = L.GetString("费用：¥") + price;
+
+                Dialog.Instance().AddLast(dialog);
+            }
+            else
+            {
+                UserInfo.Instance.UpdateMoney(-price);
+
+                GameObject dialog = GameObject.Instantiate(GameCanvas.Instance().CustomDialogTapDestroy, GameCanvas.Instance().DialogContainer);
+
+                Transform content = dialog.transform.Find("Dialog");
+                content.Find("Header").GetComponent<Text>().text = L.GetString("医疗");
+                content.Find("Title").GetComponent<Text>().text = ActionNumber(title);
+                Transform title1 = content.Find("Content");
+                Text line1 = GameObject.Instantiate(GameCanvas.Instance().Text, title1);
+
+                line1.text = Utility.Text.Format(L.GetString("你去做了一下{0}"), ActionNumber(title));
+
+                // Stat gains apply only on the first session each year. Later sessions still
+                // charge the fee and write history.
+                if (UserInfo.Instance.YearData.IsFirstDoSomething("enteralter"))
+                {
+                    switch (title)
+                    {
+                        case 0:
+                            // Random.Range with int arguments excludes the upper bound.
+                            // Acupuncture gives 0–5 happiness, massage 2–4, index 2 gives 1–7 and
+                            // index 3 gives 1–6.
+                            UserInfo.Instance.UpdateHappiness(UnityEngine.Random.Range(0, 6));
+                            break;
+                        case 1:
+                            UserInfo.Instance.UpdateHappiness(UnityEngine.Random.Range(2, 5));
+                            break;
+                        case 2:
+                            UserInfo.Instance.UpdateHappiness(UnityEngine.Random.Range(1, 8));
+                            break;
+                        case 3:
+                            UserInfo.Instance.UpdateHappiness(UnityEngine.Random.Range(1, 7));
+                            break;
+                    }
+
+                    // Every type gets 2–4 health on the first visit.
+                    UserInfo.Instance.UpdateHealth(UnityEngine.Random.Range(2, 5));
+                }
+                var recordStr = Utility.Text.Format(L.GetString("你去做了一下{0}"), ActionNumber(title));//写入历史记录
+                HistoryRecord.Instance().Append(recordStr);
+                Dialog.Instance().AddLast(dialog);
+                // A paid session closes all panels, while the not-enough-money branch leaves them
+                // open.
+                Panel.HideAllPanel();
+            }
+           
+        }
+
+
+    }
+}
