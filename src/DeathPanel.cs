@@ -19,9 +19,7 @@ namespace MyLife
                 Singleton<Database>.Instance.GetDatabase<AvatarDatabase>()?.GetSprite(info.DeadImageId);
             transform.Find("NameText").GetComponent<Text>().text = info.Name;
             transform.Find("AgeText").GetComponent<Text>().text = Utility.Text.Format(L.GetString("年龄：{0}岁"), info.DeadAge);
-            // The date shown is the device's current date, not a date stored in TombInfo.
-            transform.Find("DiedYearText").GetComponent<Text>().text =
-                Utility.Text.Format("死亡时间：{0}年{1}月{2}日", DateTime.Now.Year,DateTime.Now.Month,DateTime.Now.Day);
+            transform.Find("DiedYearText").GetComponent<Text>().text = info.DeadTime;
             transform.Find("Scroll View/Viewport/Content/WorthText").GetComponent<Text>().text = Utility.Text.FormatNumber(L.GetString("资产：¥{0}"), info.Worth);
             transform.Find("Scroll View/Viewport/Content/ResidenceText").GetComponent<Text>().text =Utility.Text.Format(L.GetString("户籍：{0}"), info.Residence);
             transform.Find("Scroll View/Viewport/Content/CancerText").GetComponent<Text>().text = Utility.Text.Format(L.GetString("职业：{0}"), info.Cancer);
@@ -29,13 +27,8 @@ namespace MyLife
             transform.Find("Scroll View/Viewport/Content/LoverText").GetComponent<Text>().text =Utility.Text.Format(L.GetString("爱人数：{0}"), info.Lovers);
             transform.Find("Scroll View/Viewport/Content/ChildrensText").GetComponent<Text>().text =Utility.Text.Format(L.GetString("子女数：{0}"), info.Childrens);
             transform.Find("Scroll View/Viewport/Content/GrandChildrensText").GetComponent<Text>().text = Utility.Text.Format(L.GetString("孙儿数：{0}"), info.GrandChildrens);
-            // Whether the prison line is shown depends on UserInfo.AllPrisonYears, while the value
-            // printed comes from info.Prisons.
-            if (Singleton<UserInfo>.Instance.AllPrisonYears == 0)
-            {
-                transform.Find("Scroll View/Viewport/Content/PrisonText").gameObject.SetActive(false);
-            }
-            else
+            transform.Find("Scroll View/Viewport/Content/PrisonText").gameObject.SetActive(info.Prisons != 0);
+            if (info.Prisons != 0)
             {
                 transform.Find("Scroll View/Viewport/Content/PrisonText").GetComponent<Text>().text =
                     Utility.Text.Format(L.GetString("曾获刑期：{0}年"), info.Prisons);

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Sirenix.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -117,7 +116,7 @@ namespace MyLife
             List.AddLast(newNode);
         }
 
-        public void AddLast(GameObject newDialog, AnimType animType)
+        public void AddLast(GameObject newDialog, AnimType animType = AnimType.Scale)
         {
             List.AddLast(new DialogObj(newDialog,animType));
         }
@@ -266,9 +265,7 @@ namespace MyLife
                 }
                 else
                 {
-                    // The template uses {1} twice, so the age slot repeats the reason and
-                    // person.Age is never shown.
-                    textComponent.text = Utility.Text.Format(Localization.L.GetString("你的{0}因{1}去世了，享年{1}岁"),person.Appellation, reason,
+                    textComponent.text = Utility.Text.Format(Localization.L.GetString("你的{0}因{1}去世了，享年{2}岁"),person.Appellation, reason,
                         person.Age);    
                 }
                
@@ -630,15 +627,12 @@ namespace MyLife
             
             string education = string.Empty;
             string major = string.Empty;
-            // This result is always overwritten by the next branch, since any age under 6 is also
-            // under 16.
             if (Singleton<UserInfo>.Instance.Me.Age < 6)
             {
                 education = Localization.L.GetString(string.Empty);
                 major = Localization.L.GetString(string.Empty);
             }
-
-            if (Singleton<UserInfo>.Instance.Me.Age < 16)
+            else if (Singleton<UserInfo>.Instance.Me.Age < 16)
             {
                 education = Localization.L.GetString("中学");
                 major = Localization.L.GetString("学习基础知识");

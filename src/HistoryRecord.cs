@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Sirenix.Serialization;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -192,7 +192,7 @@ namespace MyLife
                         Singleton<UserInfo>.Instance.RemoveIncome(
                             Format("{0}{1}", Singleton<UserInfo>.Instance.Me.Company,
                                 Singleton<Database>.Instance.GetDatabase<CompanyDatabase>()
-                                    ?.GetJob(Singleton<UserInfo>.Instance.Me.Job)));
+                                    ?.GetJob(Singleton<UserInfo>.Instance.Me.Job).Name));
                         Singleton<UserInfo>.Instance.Me.JobTime = 0;
                     }
 

@@ -1,5 +1,4 @@
 using System.Linq;
-using Basis;
 using DG.Tweening;
 using Localization;
 using UnityEngine;
@@ -95,7 +94,7 @@ namespace MyLife
                         Singleton<UserInfo>.Instance.RemoveIncome(
                             Format("{0}{1}", Singleton<UserInfo>.Instance.Me.Company,
                                 Singleton<Database>.Instance.GetDatabase<CompanyDatabase>()
-                                    ?.GetJob(Singleton<UserInfo>.Instance.Me.Job)));
+                                    ?.GetJob(Singleton<UserInfo>.Instance.Me.Job).Name));
                         Singleton<UserInfo>.Instance.Me.JobTime = 0;
                     }
 

@@ -128,7 +128,7 @@ namespace MyLife
 
         public void Share()
         {
-            ShareManager.Instance.Share(Platform.WEIXIN_CIRCLE);
+            ShareManager.Instance.Share(global::Share.Platform.WEIXIN_CIRCLE);
         }
     }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
-using LitJson.Extensions;
 using System;
 
 
@@ -482,13 +481,9 @@ namespace MyLife
             this.DeathPanel.transform.Find("Tomb/Scroll View/Viewport/Content/LoverText").GetComponent<Text>().text = Localization.L.GetString("爱人数：") + info.Lovers;
             this.DeathPanel.transform.Find("Tomb/Scroll View/Viewport/Content/ChildrensText").GetComponent<Text>().text =Localization.L.GetString("子女数：") + info.Childrens;
             this.DeathPanel.transform.Find("Tomb/Scroll View/Viewport/Content/GrandChildrensText").GetComponent<Text>().text = Localization.L.GetString("孙儿数：") + info.GrandChildrens;
-            // A sentence count of zero hides the prison line. Because nothing shows it again, it
-            // stays hidden for later tombstones with a non-zero count.
-            if (int.Parse(info.Prisons) == 0)
-            {
-                this.DeathPanel.transform.Find("Tomb/Scroll View/Viewport/Content/PrisonText").gameObject.SetActive(false);
-            }
-            else
+            // A sentence count of zero hides the prison line; any other count shows it again.
+            this.DeathPanel.transform.Find("Tomb/Scroll View/Viewport/Content/PrisonText").gameObject.SetActive(int.Parse(info.Prisons) != 0);
+            if (int.Parse(info.Prisons) != 0)
             {
                 this.DeathPanel.transform.Find("Tomb/Scroll View/Viewport/Content/PrisonText").GetComponent<Text>().text = Utility.Text.Format(Localization.L.GetString("曾获刑期：{0}年"), info.Prisons);
             }

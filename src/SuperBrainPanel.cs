@@ -190,11 +190,8 @@ namespace MyLife
                     b.onClick.AddListener(() =>
                     {
                         Destroy(dialog);
-                        RealAnswer();
-                        // The counter is incremented after RealAnswer has already run. RealAnswer
-                        // therefore sees the count from before this answer, e.g. on the fifth
-                        // right answer it still reads 4.
                         UserInfo.Instance.RightNumber++;
+                        RealAnswer();
                     });
                 }
                 else
