@@ -223,7 +223,7 @@ namespace MyLife
         }
 
         /// <summary>
-        /// Branches on the count before this answer is added. Counts 0–4 ask another question, 5–14
+        /// Branches on the count with this answer added. Counts up to 4 ask another question, 5–14
         /// offer the quit-or-continue choice, and 15 and above pay the top prize.
         /// </summary>
         public void RealAnswer()

@@ -54,7 +54,8 @@ public class RankTests : IDisposable
         // Another player's life, higher in every list.
         var other = new WWWForm();
         foreach (var (key, value) in new[] { ("SaveName", "别人的存档"), ("ID", "another-player"), ("Worth", "99999999"),
-            ("DeadAge", "99"), ("Sweeters", "99"), ("HookTime", "99") })
+            ("DeadAge", "99"), ("Sweeters", "99"), ("HookTime", "99"), ("DeadImageId", "1"), ("Prisons", "4"),
+            ("HappinessAmount", "0.5"), ("KarmaAmount", "0.5") })
         {
             other.AddField(key, value);
         }
@@ -118,6 +119,12 @@ public class RankTests : IDisposable
 
         TestGame.Click("关闭");
         Assert.StartsWith("排行榜", TestGame.Screen());
+
+        // A life with a sentence, opened after one without, shows its prison line again.
+        Assert.DoesNotContain("曾获刑期", tomb);
+        TestGame.Click("别人的存档");
+        Assert.Contains("曾获刑期：4年", TestGame.Screen());
+        TestGame.Click("关闭");
         TestGame.Click("关闭");
         Assert.Equal(main, TestGame.Screen());
     }

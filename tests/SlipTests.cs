@@ -1,0 +1,107 @@
+using System.Linq;
+using MyLife;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The first-commit lines mended for giving a wrong result, each seen as a player sees it.</summary>
+public class SlipTests
+{
+    private static UserInfo User => UserInfo.Instance;
+    private static Person Me => UserInfo.Instance.Me;
+
+    public SlipTests()
+    {
+        TestGame.FreshLife();
+    }
+
+    [Fact]
+    public void RelativesDeathForAReasonShowsTheirAge()
+    {
+        var father = Singleton<PersonCollection>.Instance.FindPerson(Me.Father);
+        father.Dead("车祸");
+
+        Assert.Contains(Utility.Text.Format("你的父亲因车祸去世了，享年{0}岁", father.Age), TestGame.Screen());
+    }
+
+    [Fact]
+    public void ANewJobOrEnlistingRemovesTheOldSalary()
+    {
+        Me.Age = 20;
+        Me.Health = 90;
+        void HoldOldJob()
+        {
+            User.Incomes.Clear();
+            Me.Job = 102;
+            Me.Company = "青禾科技";
+            User.AppendIncome("青禾科技测试员", 80000);
+        }
+
+        HoldOldJob();
+        var job = Singleton<Database>.Instance.GetDatabase<CompanyDatabase>().GetJob(501);
+        MonoSingleton<Status>.Instance().Occupation.JobPanel.ShowDialog(job, "云梯物流", 60000);
+        TestGame.Click("申请职位");
+        Assert.Equal(new[] { "云梯物流快递员" }, User.Incomes.Keys.ToArray());
+
+        TestGame.FreshLife();
+        Me.Age = 20;
+        Me.Health = 90;
+        HoldOldJob();
+        var army = Singleton<Database>.Instance.GetDatabase<MilitaryDatabase>().GetMilitary(1);
+        Object.FindObjectOfType<MilitaryPanel>(true).ShowDialog(army);
+        TestGame.Click("申请");
+        Assert.Equal(new[] { "陆军列兵" }, User.Incomes.Keys.ToArray());
+    }
+
+    [Fact]
+    public void SuperBrainPaysItsFirstPrizeAfterFiveRightAnswers()
+    {
+        uint seed = 1;
+        for (; ; seed++)
+        {
+            MersenneTwister.MT19937.init_genrand(seed);
+            if (MersenneTwister.MT19937.Real2() < 0.5)
+            {
+                break;
+            }
+        }
+        MersenneTwister.MT19937.init_genrand(seed);
+        User.UpdateMoney(10000);
+        TestGame.Click("活动");
+        TestGame.Click("超级大脑");
+        TestGame.Click("确定");
+        TestGame.Click("确定");
+        for (int i = 0; i < 5; i++)
+        {
+            Assert.Contains("请看题", TestGame.Screen());
+            Dialog.Instance().DialogObj.Dialog.transform.Find("OptionContainer/Option").GetComponent<Button>().onClick.Invoke();
+        }
+
+        string record = TestGame.Screen();
+        Assert.Contains("您当前答对题数：5", record);
+        Assert.Contains("当前奖金数：¥4,000", record);
+    }
+
+    [Fact]
+    public void ASmallChildsTombstoneNamesNoSchool()
+    {
+        Me.Age = 3;
+
+        Assert.Equal(string.Empty, Dialog.Instance().GenerateTombInfo(Me, "意外").Education);
+    }
+
+    [Fact]
+    public void APastTombShowsItsOwnPrisonLineAndDeathDate()
+    {
+        var deathPanel = GameCanvas.Instance().DeathPanel;
+        deathPanel.ShowDiedPanel(new TombInfo { Name = "甲", DeadTime = "死亡时间：1990年1月2日" }, true);
+        string first = TestGame.Screen();
+        Assert.Contains("死亡时间：1990年1月2日", first);
+        Assert.DoesNotContain("曾获刑期", first);
+
+        deathPanel.ShowDiedPanel(new TombInfo { Name = "乙", DeadTime = "死亡时间：2001年3月4日", Prisons = 3 }, true);
+        string second = TestGame.Screen();
+        Assert.Contains("曾获刑期：3年", second);
+        Assert.Contains("死亡时间：2001年3月4日", second);
+    }
+}
