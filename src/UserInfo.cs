@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Localization;
 using UnityEngine;
 
@@ -53,7 +54,7 @@ namespace MyLife
         {
             Singleton<PersonCollection>.SetInstance(new PersonCollection());
             var fresh = new UserInfo { Me = Me };
-            foreach (var property in typeof(UserInfo).GetProperties())
+            foreach (var property in typeof(UserInfo).GetProperties().Where(p => p.CanWrite))
             {
                 property.SetValue(this, property.GetValue(fresh));
             }
