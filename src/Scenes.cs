@@ -163,14 +163,28 @@ namespace MyLife
             Label(rankPanel, "Title", "排行榜");
             rank.LoadGameObject = Label(rankPanel, "Loading", "加载中…").gameObject;
             rank.LoadGameObject.SetActive(false);
-            Btn(rankPanel, "财富榜", rank.GetWorthRank);
+            var tabs = new[]
+            {
+                Btn(rankPanel, "财富榜", rank.GetWorthRank), Btn(rankPanel, "寿命榜", rank.GetAgeRank),
+                Btn(rankPanel, "情人榜", rank.GetSweetersRank), Btn(rankPanel, "艳遇榜", rank.GetHookTimeRank),
+            };
             rank.WorthContent = Child(rankPanel, "WorthContent");
-            Btn(rankPanel, "寿命榜", rank.GetAgeRank);
             rank.AgeContent = Child(rankPanel, "AgeContent");
-            Btn(rankPanel, "情人榜", rank.GetSweetersRank);
             rank.SweetersContent = Child(rankPanel, "SweetersContent");
-            Btn(rankPanel, "艳遇榜", rank.GetHookTimeRank);
             rank.HookTimeContent = Child(rankPanel, "HookTimeContent");
+            // Tabs: a list's button shows that list alone.
+            var lists = new[] { rank.WorthContent, rank.AgeContent, rank.SweetersContent, rank.HookTimeContent };
+            for (int i = 0; i < tabs.Length; i++)
+            {
+                var shown = lists[i];
+                UnityEventTools.AddPersistentListener(tabs[i].onClick, () =>
+                {
+                    foreach (var list in lists)
+                    {
+                        list.SetActive(list == shown);
+                    }
+                });
+            }
             Btn(rankPanel, "关闭", rank.HidePanel);
             rankTween.rectTransform = (RectTransform)rankPanel;
 

@@ -96,6 +96,7 @@ public class RankTests : IDisposable
         {
             TestGame.Click(button);
             Assert.Contains("2 我的一生 " + value, TestGame.Screen());
+            Assert.Equal(new[] { content }, lists.Select(list => list.Item2).Where(list => list.activeSelf));
             var rows = Rows(content);
             Assert.Equal(2, rows.Length);
             Assert.Equal("别人的存档", rows[0].transform.Find("Name").GetComponent<Text>().text);
