@@ -40,6 +40,11 @@ public static class TestGame
         {
             UnityEngine.Object.Destroy(open.gameObject);
         }
+        // Panels inside the occupation panel first: HideAllPanel skips those whose parent is hidden.
+        var occupation = MonoSingleton<Status>.Instance().Occupation;
+        occupation.JobPanel.gameObject.SetActive(false);
+        occupation.EducationPanel.gameObject.SetActive(false);
+        UnityEngine.Object.FindObjectOfType<MilitaryPanel>(true).gameObject.SetActive(false);
         Panel.HideAllPanel();
         Rank.Instance().GetComponent<EasyTween>().rectTransform.gameObject.SetActive(false);
         GameCanvas.Instance().BlinkCanvas.SetActive(false);
