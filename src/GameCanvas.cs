@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using LitJson;
 using UnityEngine;
@@ -94,19 +93,7 @@ namespace MyLife
         private static T Read<T>(string name) where T : class
         {
             string path = PathOf(name);
-            if (!File.Exists(path))
-            {
-                return null;
-            }
-            try
-            {
-                return JsonMapper.ToObject(File.ReadAllText(path), typeof(T)) as T;
-            }
-            catch (Exception e)
-            {
-                Debug.LogError(Utility.Text.Format("Cannot read {0}: {1}", path, e.Message));
-                return null;
-            }
+            return File.Exists(path) ? LocalSave.ReadJson<T>(path) : null;
         }
 
         /// <summary>Writes a temp file first so a broken write never replaces a good save.</summary>

@@ -28,10 +28,15 @@ namespace MyLife
         /// <summary>The tomb in that file (a name from LoadAllTombFile), or null when it cannot be read.</summary>
         public static object LoadTombInfo(string fileName)
         {
-            string path = Path.Combine(TombFolder.FullName, fileName);
+            return ReadJson<TombInfo>(Path.Combine(TombFolder.FullName, fileName));
+        }
+
+        /// <summary>The object in that JSON file, or null (logged) when it cannot be read.</summary>
+        internal static T ReadJson<T>(string path) where T : class
+        {
             try
             {
-                return JsonMapper.ToObject(File.ReadAllText(path), typeof(TombInfo));
+                return JsonMapper.ToObject(File.ReadAllText(path), typeof(T)) as T;
             }
             catch (Exception e)
             {

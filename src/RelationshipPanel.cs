@@ -10,7 +10,7 @@ namespace MyLife
     public class RelationshipPanel : Panel
     {
         /// <summary>Relationship gained by accompanying someone (once a year each).</summary>
-        public const int AccompanyRaise = 10;
+        private const int AccompanyRaise = 10;
 
         public ScrollRect RelationshipScrollRect;
         public GameObject PersonPrefab;

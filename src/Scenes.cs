@@ -381,7 +381,7 @@ namespace MyLife
             return template;
         }
 
-        /// <summary>An inactive row template: a Button with Texts, and an Image for names starting Icon/Image.</summary>
+        /// <summary>An inactive row template: a Button with Texts, and an Image for the children named Icon or Image.</summary>
         private static GameObject Row(Transform parent, string name, params string[] children)
         {
             var row = Template<Button>(parent, name).gameObject;

@@ -23,8 +23,6 @@ namespace UnityEngine
 
         internal const float FrameTime = 0.1f;
 
-        /// <summary>Virtual seconds since start; FrameTime per frame.</summary>
-        public static float Time => s_FrameCount * FrameTime;
         private static int s_FrameCount;
         public static bool QuitRequested { get; internal set; }
 

@@ -67,11 +67,6 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
 
-        static Resources()
-        {
-            JsonMapper.RegisterImporter<string, Sprite>(path => Load<Sprite>(path));
-        }
-
         /// <summary>T from Resources/path.json beside the program (cached); art is a blank placeholder named by the path.</summary>
         public static T Load<T>(string path) where T : Object
         {
@@ -79,7 +74,7 @@ namespace UnityEngine
             if (!s_Cache.TryGetValue(key, out Object asset))
             {
                 string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
-                if (typeof(T) == typeof(Sprite) || typeof(T) == typeof(AudioClip))
+                if (typeof(T) == typeof(Sprite))
                 {
                     asset = (Object)Activator.CreateInstance(typeof(T));
                 }

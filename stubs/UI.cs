@@ -37,8 +37,6 @@ namespace UnityEngine.UI
         {
             Horizontal,
             Vertical,
-            Radial90,
-            Radial180,
             Radial360
         }
 

@@ -23,7 +23,7 @@ namespace UnityEngine
     }
 
     /// <summary>A request running in the background; a coroutine yielding it waits until isDone.</summary>
-    public sealed class WWW : IDisposable
+    public sealed class WWW
     {
         private static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         private readonly string m_Url;
@@ -82,10 +82,6 @@ namespace UnityEngine
             }
             m_Done = true;
             Interlocked.Decrement(ref Engine.WwwInFlight);
-        }
-
-        public void Dispose()
-        {
         }
     }
 }

@@ -43,7 +43,7 @@ public class ActivityTests
     }
 
     /// <summary>Seeds MT19937 so that its next Real2 is one the test wants.</summary>
-    private static void MtRoll(Func<double, bool> wanted)
+    internal static void MtRoll(Func<double, bool> wanted)
     {
         uint seed = 0;
         do

@@ -6,7 +6,6 @@ public class SceneTests
     [Fact]
     public void EveryMainScreenPanelOpensAndCloses()
     {
-        TestGame.Load();
         TestGame.FreshLife();
         string main = TestGame.Screen();
         Assert.Contains("[1] 下一年", main);

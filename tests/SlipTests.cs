@@ -56,16 +56,7 @@ public class SlipTests
     [Fact]
     public void SuperBrainPaysItsFirstPrizeAfterFiveRightAnswers()
     {
-        uint seed = 1;
-        for (; ; seed++)
-        {
-            MersenneTwister.MT19937.init_genrand(seed);
-            if (MersenneTwister.MT19937.Real2() < 0.5)
-            {
-                break;
-            }
-        }
-        MersenneTwister.MT19937.init_genrand(seed);
+        ActivityTests.MtRoll(roll => roll < 0.5);
         User.UpdateMoney(10000);
         TestGame.Click("活动");
         TestGame.Click("超级大脑");
