@@ -43,7 +43,7 @@ public class ActivityTests
     }
 
     /// <summary>Seeds MT19937 so that its next Real2 is one the test wants.</summary>
-    internal static void MtRoll(Func<double, bool> wanted)
+    private static void MtRoll(Func<double, bool> wanted)
     {
         uint seed = 0;
         do
@@ -531,6 +531,8 @@ public class ActivityTests
         {
             Answer(true);
         }
+        // The record comes after the fifth right answer and counts all five (issue 10's slip).
+        Assert.Contains("您当前答对题数：5", TestGame.Screen());
         TestGame.Click("还是算了吧");
 
         Assert.Contains("恭喜获得¥4,000", TestGame.Screen());

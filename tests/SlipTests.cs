@@ -1,7 +1,6 @@
 using System.Linq;
 using MyLife;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The first-commit lines mended for giving a wrong result, each seen as a player sees it.</summary>
@@ -51,26 +50,6 @@ public class SlipTests
         Object.FindObjectOfType<MilitaryPanel>(true).ShowDialog(army);
         TestGame.Click("申请");
         Assert.Equal(new[] { "陆军列兵" }, User.Incomes.Keys.ToArray());
-    }
-
-    [Fact]
-    public void SuperBrainPaysItsFirstPrizeAfterFiveRightAnswers()
-    {
-        ActivityTests.MtRoll(roll => roll < 0.5);
-        User.UpdateMoney(10000);
-        TestGame.Click("活动");
-        TestGame.Click("超级大脑");
-        TestGame.Click("确定");
-        TestGame.Click("确定");
-        for (int i = 0; i < 5; i++)
-        {
-            Assert.Contains("请看题", TestGame.Screen());
-            Dialog.Instance().DialogObj.Dialog.transform.Find("OptionContainer/Option").GetComponent<Button>().onClick.Invoke();
-        }
-
-        string record = TestGame.Screen();
-        Assert.Contains("您当前答对题数：5", record);
-        Assert.Contains("当前奖金数：¥4,000", record);
     }
 
     [Fact]
