@@ -294,16 +294,18 @@ namespace MyLife
                                 // null and nothing is inherited, so an inheritance is paid only
                                 // when both parent records still exist and are both dead.
                                 int? sum = father?.Money + mother?.Money; //统计金额
-                                // Reached only when both parents were found; their combined money
-                                // is added to the player, shown in a queued result popup and
-                                // written to the history record.
-                                if (sum != null)
+                                // Reached only when both parents were found and their estate is
+                                // not yet paid; their combined money is added to the player, shown
+                                // in a queued result popup and written to the history record, and
+                                // is then gone, so the second funeral of a year pays nothing.
+                                if (sum > 0)
                                 {
                                     ShowResultDialog(Localization.L.GetString("继承遗产"),
                                         Utility.Text.Format(Localization.L.GetString("你继承了你{0}的一笔遗产，共计{1}元"),person.Appellation, Utility.Text.FormatNumber((long?)sum.Value)),
                                         Display.AddLast);
                                     MonoSingleton<HistoryRecord>.Instance().Append(Utility.Text.Format(Localization.L.GetString("我继承了我{0}的一笔遗产，共计{1}元"),person.Appellation, Utility.Text.FormatNumber((long?)sum.Value)));
                                     Singleton<UserInfo>.Instance.UpdateMoney(sum.Value); //加钱
+                                    father.Money = mother.Money = 0;
                                 }
                                
                             }                         

@@ -384,7 +384,7 @@ namespace MyLife
         
         /// <summary>
         /// s is the offer text shown in the dialog and i is the potion name used for the death
-        /// cause.
+        /// cause and the no-effect notice.
         /// </summary>
         private void GetWitchDoctor(string s, int price, GameObject cus,string i)
         {
@@ -427,9 +427,9 @@ namespace MyLife
                     resultDialog.Find("Title").GetComponent<UnityEngine.UI.Text>().text = Localization.L.GetString("方士");
                     var dialogContent = resultDialog.Find("Content");
                     var info = Instantiate(MonoSingleton<GameCanvas>.Instance().Text, dialogContent);
-                    info.text = Utility.Text.Format(Localization.L.GetString("你吃下了{0},但是并没有什么用"),s);
+                    info.text = Utility.Text.Format(Localization.L.GetString("你吃下了{0},但是并没有什么用"),i);
 
-                    var ds = Utility.Text.Format(Localization.L.GetString("我吃下了{0},但是并没有什么用"),s);
+                    var ds = Utility.Text.Format(Localization.L.GetString("我吃下了{0},但是并没有什么用"),i);
                     
                     MonoSingleton<HistoryRecord>.Instance().Append(ds);
                     

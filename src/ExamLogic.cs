@@ -273,9 +273,10 @@ namespace MyLife
             Transform container = dialog.Find("OptionContainer");
             Dropdown dropDown = Instantiate(GameCanvas.Instance().Dropdown, container);
             dropDown.AddOptions(university.Majors);
-            // Stores the major shown on the dropdown label when the dialog opens; changing the
-            // dropdown later does not update Majorname.
+            // Stores the major shown on the dropdown label when the dialog opens, and again each
+            // time another major is picked.
             Singleton<UserInfo>.Instance.Majorname = dropDown.transform.Find("Label").GetComponent<Text>().text;
+            dropDown.onValueChanged.AddListener(_ => Singleton<UserInfo>.Instance.Majorname = dropDown.captionText.text);
 
             //申请
             if (Singleton<UserInfo>.Instance.Me.Father != null || Singleton<UserInfo>.Instance.Me.Mother != null)
@@ -376,7 +377,7 @@ namespace MyLife
             applyforALoan.onClick.AddListener(() =>
             {
                 // The loan covers the full course: annual tuition times years, e.g. 5000 × 4 =
-                // 20000; it uses the major saved at dialog open.
+                // 20000; it uses the major picked in the dropdown.
                 Singleton<UserInfo>.Instance.Me.BankAccount.UnconditionalLoan(Utility.Text.Format(Localization.L.GetString("{0}{1}助学贷款"), university.Name, Singleton<UserInfo>.Instance.Majorname), university.AnnualTuition * university.Years, Singleton<UserInfo>.Instance.Me);
 
                 HistoryRecord.Instance().Append(Localization.L.GetString("我选择了{0}{1}并且申请了助学贷款"), university.Name, dropDown.captionText.text);
@@ -393,8 +394,8 @@ namespace MyLife
         public void StartEducations(University university)
         {
             Dialog.Instance().ShowResultDialog(Localization.L.GetString("恭喜"), Utility.Text.Format(Localization.L.GetString("你已经被{0}录取，收拾好行李准备出发吧！"), university.Name), Display.AddLast);
-            // Enrollment clears job, company and military fields and resets the year counter so
-            // university years are counted from zero.
+            // Enrollment clears job, company and military fields with their incomes and resets the
+            // year counter so university years are counted from zero.
             Singleton<UserInfo>.Instance.Me.University = university.InstanceID;
 
             Status.Instance().SwitchLifeStatues(LifeStatus.Student);
@@ -407,6 +408,7 @@ namespace MyLife
             Singleton<UserInfo>.Instance.Me.MilitaryRank = null;
             Singleton<UserInfo>.Instance.Me.Company = null;
             Singleton<UserInfo>.Instance.Me.Military = null;
+            Singleton<UserInfo>.Instance.Incomes.Clear();
             Singleton<UserInfo>.Instance.Me.JobTime = 0;
         }
     }

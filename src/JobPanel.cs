@@ -195,6 +195,14 @@ namespace MyLife
                                     ?.GetJob(Singleton<UserInfo>.Instance.Me.Job).Name));
                         Singleton<UserInfo>.Instance.Me.JobTime = 0;
                     }
+                    // A military service ends too, as enlisting ends a job, so the player never
+                    // earns from both.
+                    if (Singleton<UserInfo>.Instance.Me.MilitaryRank != null)
+                    {
+                        Military military = Singleton<Database>.Instance.GetDatabase<MilitaryDatabase>()?.GetMilitary(Singleton<UserInfo>.Instance.Me.Military);
+                        Singleton<UserInfo>.Instance.RemoveIncome(Format("{0}{1}", military?.Name, military?.GetMilitaryRank(Singleton<UserInfo>.Instance.Me.MilitaryRank).Name));
+                        Singleton<UserInfo>.Instance.Me.JobTime = 0;
+                    }
 
                     // The result dialog is queued before the application dialog is destroyed, so
                     // it shows after it.

@@ -79,6 +79,25 @@ namespace UnityEngine.Events
             }
         }
     }
+
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        [NonSerialized] private readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call)
+        {
+            m_Calls.Add(call);
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            InvokePersistent();
+            foreach (UnityAction<T0> call in m_Calls.ToArray())
+            {
+                call(arg0);
+            }
+        }
+    }
 }
 
 namespace UnityEditor.Events

@@ -102,20 +102,32 @@ namespace UnityEngine.UI
             }
         }
 
+        public class DropdownEvent : UnityEvent<int>
+        {
+        }
+
         public Text captionText;
         private List<OptionData> m_Options = new List<OptionData>();
         private int m_Value;
+        private DropdownEvent m_OnValueChanged = new DropdownEvent();
 
         public List<OptionData> options => m_Options;
 
-        /// <summary>Chosen option index; the caption shows it.</summary>
+        public DropdownEvent onValueChanged => m_OnValueChanged;
+
+        /// <summary>Chosen option index; the caption shows it, and a change is sent to onValueChanged.</summary>
         public int value
         {
             get { return m_Value; }
             set
             {
+                int old = m_Value;
                 m_Value = Math.Clamp(value, 0, Math.Max(0, m_Options.Count - 1));
                 RefreshShownValue();
+                if (m_Value != old)
+                {
+                    m_OnValueChanged.Invoke(m_Value);
+                }
             }
         }
 

@@ -450,7 +450,7 @@ public class ActivityTests
 
         Assert.Equal(0, User.Money);
         Assert.Equal(dies, Me.LifeStatus == LifeStatus.Death);
-        Assert.Contains(dies ? $"你因服下了{potion}去世了" : "但是并没有什么用", TestGame.Screen());
+        Assert.Contains(dies ? $"你因服下了{potion}去世了" : $"你吃下了{potion},但是并没有什么用", TestGame.Screen());
     }
 
     [Fact]

@@ -178,19 +178,32 @@ public class LifeTests
     }
 
     [Fact]
-    public void InheritanceIsPaidOnlyWhenBothParentsAreDead()
+    public void InheritanceIsPaidOnlyWhenBothParentsAreDeadAndOnce()
     {
         TestGame.FreshLife();
         var user = UserInfo.Instance;
         var father = Find(user.Me.Father);
         var mother = Find(user.Me.Mother);
+        int estate = father.Money + mother.Money;
         father.Dead("车祸");
         Assert.Contains("你的父亲因车祸去世了", TestGame.Screen());
         TestGame.Click("参加葬礼");
         Assert.Equal(0, user.Money);
         mother.Dead("疾病");
         TestGame.Click("参加葬礼");
-        Assert.Equal(father.Money + mother.Money, user.Money);
+        Assert.Equal(estate, user.Money);
         Assert.Contains("继承遗产", TestGame.Screen());
+
+        // Both dying in one year: the second funeral pays nothing more.
+        TestGame.FreshLife();
+        father = Find(user.Me.Father);
+        mother = Find(user.Me.Mother);
+        estate = father.Money + mother.Money;
+        father.Dead("车祸");
+        mother.Dead("疾病");
+        TestGame.Click("参加葬礼");
+        TestGame.Click("参加葬礼");
+        Assert.Equal(estate, user.Money);
+        Assert.Single(user.Records, record => record.StartsWith("我继承了"));
     }
 }

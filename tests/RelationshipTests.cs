@@ -162,20 +162,24 @@ public class RelationshipTests
     }
 
     [Fact]
-    public void StudentLoanCoversTheWholeCourse()
+    public void StudentLoanCoversTheWholeCourseOfThePickedMajor()
     {
         var university = Database.Instance.GetDatabase<UniversityDatabase>().Universities[0];
         User.Score = university.RequiredScore;
+        User.AppendIncome("陆军列兵", 30000);
         foreach (string label in new[] { "职业", "教育", university.Name })
         {
             TestGame.Click(label);
         }
+        ConsolePlayer.Pick(2);
         TestGame.Click("申请助学贷款");
 
         var loan = Assert.Single(Me.BankAccount.Loans);
         Assert.Equal(university.AnnualTuition * university.Years, loan.Remaining);
-        Assert.StartsWith(university.Name, loan.Name);
+        Assert.Equal(university.Name + university.Majors[1] + "助学贷款", loan.Name);
+        Assert.Equal(university.Majors[1], User.Majorname);
         Assert.Equal(LifeStatus.Student, Me.LifeStatus);
+        Assert.Empty(User.Incomes);
     }
 
     [Fact]

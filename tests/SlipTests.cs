@@ -50,6 +50,12 @@ public class SlipTests
         Object.FindObjectOfType<MilitaryPanel>(true).ShowDialog(army);
         TestGame.Click("申请");
         Assert.Equal(new[] { "陆军列兵" }, User.Incomes.Keys.ToArray());
+
+        // A job taken while serving ends the service's pay.
+        TestGame.Click("继续");
+        MonoSingleton<Status>.Instance().Occupation.JobPanel.ShowDialog(job, "云梯物流", 60000);
+        TestGame.Click("申请职位");
+        Assert.Equal(new[] { "云梯物流快递员" }, User.Incomes.Keys.ToArray());
     }
 
     [Fact]
