@@ -81,7 +81,8 @@ namespace MyLife
 
         public bool HasLover()
         {
-            return m_Person.Lover != null;
+            Person lover = Singleton<PersonCollection>.Instance.FindPerson(m_Person.Lover);
+            return lover != null && !lover.IsDead;
         }
 
         /// <summary>

@@ -10,6 +10,12 @@ namespace MyLife
     /// </summary>
     public class DeathPanel : Panel
     {
+        /// <summary>再来一生 is offered only while the player's life is over, not on a past life's tomb.</summary>
+        private void OnEnable()
+        {
+            base.transform.Find("NextLife").gameObject.SetActive(Singleton<UserInfo>.Instance.Me?.IsDead == true);
+        }
+
         public void ShowDiedPanel(TombInfo info,bool showHistory = false)
         {
             // The local "transform" hides Component.transform, so base.transform is used to reach

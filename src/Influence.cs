@@ -325,7 +325,8 @@ namespace MyLife
                     }
                     else
                     {
-                        if (value == Bool.True)
+                        // A try conceives as often as the player's PregnancyProbability says.
+                        if (value == Bool.True && Random.Range(0, 100) < Singleton<UserInfo>.Instance.Me.PregnancyProbability)
                         {
                             // Whichever partner is female is the one passed to the pregnancy
                             // dialog.

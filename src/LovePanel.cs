@@ -24,6 +24,7 @@ namespace MyLife
 
                 info.Me.Lover = person.InstanceID;
                 person.Appellation = person.Gender == Gender.Female ? "女朋友" : "男朋友";
+                person.Money = UnityEngine.Random.Range(10, 201) * 1000;
                 info.Lovers++;
                 info.Sweeters++;
                 MonoSingleton<HistoryRecord>.Instance()

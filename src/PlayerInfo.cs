@@ -114,11 +114,14 @@ namespace MyLife
 
         /// <summary>
         /// Ages above 5 show the sexuality and occupation lines; at 5 or below both are hidden. The
+        /// sexuality line holds the person's own choice from 14 on and is empty before. The
         /// avatar sprite is refreshed here too, so an age change also updates the portrait.
         /// </summary>
         public void UpdateAgeUI()
         {
             AgeI.text = Utility.Text.Format(L.GetString("年龄：{0}岁"), UserInfo.Instance.Me.Age);
+            Sexuality.text = UserInfo.Instance.Me.Age < 14 ? string.Empty
+                : L.GetString(new[] { "性取向：异性恋", "性取向：同性恋", "性取向：双性恋" }[(int)UserInfo.Instance.Me.Sexuality]);
             if (UserInfo.Instance.Me.Age>5)
             {
                 Sexuality.gameObject.SetActive(true);

@@ -208,6 +208,7 @@ namespace MyLife
             var lifeRecord = Child(tomb, "HistoryRecord");
             lifeRecord.SetActive(false);
             Template<Text>(Scroll(lifeRecord.transform).viewport, "Text");
+            Btn(lifeRecord.transform, "收起", () => lifeRecord.SetActive(false));
             var nextLife = Add<StartLifeCanvas>(tomb, "NextLife");
             Btn(tomb, "NextLife", "再来一生", nextLife.StartSecondLife, death.HidePanel);
             Closes(death);

@@ -134,16 +134,16 @@ namespace MyLife
                 user.isGraduate = true;
                 user.isStartUniversity = false;
                 me.Major.Add(user.Majorname);
-                SwitchLifeStatues(LifeStatus.Unemployed);
+                if (me.LifeStatus != LifeStatus.Prison)
+                {
+                    SwitchLifeStatues(LifeStatus.Unemployed);
+                }
                 history.Append(L.GetString("我从{0}{1}专业毕业了"), user.UniversityName, user.Majorname);
             }
             else if (me.Age == 60 && (me.LifeStatus == LifeStatus.Employed || me.LifeStatus == LifeStatus.MilitaryService))
             {
+                // The career stays for the tombstone; only its incomes end.
                 user.Incomes.Clear();
-                me.Job = null;
-                me.Company = null;
-                me.Military = null;
-                me.MilitaryRank = null;
                 SwitchLifeStatues(LifeStatus.Retirement);
                 history.Append(L.GetString("我退休了"));
             }

@@ -219,6 +219,8 @@ namespace UnityEngine
                     string line = input.ReadLine();
                     if (line == null)
                     {
+                        // The end of input closes the game as closing the window would.
+                        Application.Quit();
                         break;
                     }
                     line = line.Trim();

@@ -627,6 +627,17 @@ public class ActivityTests
         TestGame.Click("进行手术");
         Assert.Equal((5000 - price, 0, true), (User.Money, Me.PregnancyProbability, User.isActionLigation));
         Assert.Equal("结扎手术进行的很成功", User.Records.Last());
+        // No try of the data's 努力造人 conceives after 结扎, even on the lowest roll.
+        var lover = new Person(Gender.Female, 30, null, null);
+        Me.Lover = lover.InstanceID;
+        var tryForABaby = Resources.Load<ForestData>("Events/Forest").Trees.First(t => t.Title == "孩子").Children[0];
+        UnityRoll(() => Random.Range(0, 100) == 0);
+        for (int i = 0; i < 2; i++)
+        {
+            tryForABaby.Effects.ForEach(effect => effect.Invoke(null));
+            TestGame.Click("继续");
+        }
+        Assert.DoesNotContain(User.Records, record => record.Contains("怀了我的孩子"));
 
         TestGame.Click("结扎手术");
         Assert.Contains("确定进行解除结扎手术吗？", TestGame.Screen());
@@ -639,5 +650,13 @@ public class ActivityTests
         Clicks("结扎手术", "进行手术");
         Assert.Contains("你所拥有的钱不足以支付费用", TestGame.Screen());
         Assert.False(User.isActionLigation);
+
+        // Before it, a try conceives when the roll is below the chance of 40.
+        UnityRoll(() => Random.Range(0, 100) == 40);
+        tryForABaby.Effects.ForEach(effect => effect.Invoke(null));
+        Assert.DoesNotContain("怀了我的孩子", User.Records.Last());
+        UnityRoll(() => Random.Range(0, 100) == 39);
+        tryForABaby.Effects.ForEach(effect => effect.Invoke(null));
+        Assert.Equal($"{lover.Name}怀了我的孩子", User.Records.Last());
     }
 }

@@ -71,8 +71,9 @@ public class EventTests
         var trees = Resources.Load<ForestData>("Events/Forest").Trees;
         var nodes = Flatten(trees).ToList();
         var effects = nodes.SelectMany(node => node.Effects ?? new List<Function<object>>()).Select(e => e.Method);
-        var influence = typeof(Influence).GetMethods()
-            .Where(m => m.IsDefined(typeof(DescriptionAttribute), false) && m.Name != "GiveJob").Select(m => m.Name);
+        // No event raises the pregnancy chance: a raise would undo 结扎.
+        var influence = typeof(Influence).GetMethods().Where(m => m.IsDefined(typeof(DescriptionAttribute), false)
+            && m.Name != "GiveJob" && m.Name != "InfluencePregnancyProbability").Select(m => m.Name);
         Assert.Equal(influence.OrderBy(n => n), effects.Distinct().OrderBy(n => n));
 
         var conditions = nodes.SelectMany(node => node.Conditions ?? new List<Function<bool>>()).ToList();
@@ -264,6 +265,7 @@ public class EventTests
         Assert.Equal(wife ? "未婚妻" : "未婚夫", lover.Appellation);
         Effect("GetMarried");
         Assert.Equal(wife ? "妻子" : "丈夫", lover.Appellation);
+        Me.PregnancyProbability = 100;
         Effect("Pregnant", "True");
         Assert.Contains("怀孕了", TestGame.Screen());
         Effect("Divorce");

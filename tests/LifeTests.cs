@@ -66,6 +66,18 @@ public class LifeTests
         Assert.Same(after.Me, Find(after.Me.InstanceID));
         Assert.Equal(3, Singleton<PersonCollection>.Instance.Persons.Count);
         Assert.Equal("母亲", Find(after.Me.Mother).Appellation);
+
+        // The end of the console player's input quits and saves too; the card shows the saved choice.
+        after.Me.Age = 20;
+        after.Me.Sexuality = Sexuality.Bisexual;
+        ConsolePlayer.Run(new StringReader(""), TextWriter.Null);
+        restart = new GameObject("Restart").AddComponent<GameCanvas>();
+        UnityEngine.Object.Destroy(restart.gameObject);
+        Assert.Equal(20, UserInfo.Instance.Me.Age);
+        UserInfo.Instance.UpdateAllProperty();
+        TestGame.Click("关闭");
+        TestGame.Click("个人资料");
+        Assert.Contains("性取向：双性恋", TestGame.Screen());
     }
 
     [Fact]
@@ -104,12 +116,17 @@ public class LifeTests
         TestGame.Click("确定");
         TestGame.Click("取消");
         TestGame.Click("关闭");
+        TestGame.FreshLife();
         TestGame.Click("墓地");
         string tombs = TestGame.Screen();
         Assert.Contains($"[1] {me.Name} 33岁", tombs);
         TestGame.Click(me.Name);
+        // A past life's tomb offers no 再来一生 to the living player.
+        Assert.DoesNotContain("再来一生", TestGame.Screen());
         TestGame.Click("生平");
         Assert.Contains("我的名字叫" + me.Name, TestGame.Screen());
+        TestGame.Click("收起");
+        Assert.DoesNotContain("我的名字叫", TestGame.Screen());
 
         var file = LocalSave.LoadAllTombFile().First();
         string[] parts = file.Name.Split('&');

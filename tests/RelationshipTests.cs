@@ -25,7 +25,7 @@ public class RelationshipTests
     }
 
     [Fact]
-    public void AcceptedDateMakesALover()
+    public void AcceptedDateMakesALoverWhoseMoneyTheWidowInherits()
     {
         var lover = Date();
 
@@ -33,6 +33,15 @@ public class RelationshipTests
         Assert.Equal(lover.Gender == Gender.Female ? "女朋友" : "男朋友", lover.Appellation);
         Assert.Equal((1, 1, 0), (User.Lovers, User.Sweeters, User.HookTimes));
         Assert.Equal($"我和{lover.Name}在一起了", User.Records.Last());
+
+        // A dead spouse leaves money and is no longer a lover to the events.
+        Influence.ProposeMarriage();
+        Influence.GetMarried();
+        Assert.InRange(lover.Money, 10000, 200000);
+        lover.Dead("车祸");
+        TestGame.Click("参加葬礼");
+        Assert.Equal(lover.Money, User.Money);
+        Assert.False(new Condition(Me).HasLover());
     }
 
     [Fact]
@@ -73,6 +82,7 @@ public class RelationshipTests
     public void PregnancyEndsInANamedChildOfBothParents()
     {
         var lover = Date();
+        Me.PregnancyProbability = 100;
         Influence.Pregnant(Bool.True);
         TestGame.Click("迎接新生命");
         ConsolePlayer.Type("小宝");

@@ -88,10 +88,12 @@ public class YearTests
     }
 
     [Fact]
-    public void IncomeIsPaidAndJobTimeGrowsUntilRetirement()
+    public void IncomeIsPaidAndJobTimeGrowsUntilRetirementWhichKeepsTheCareer()
     {
         Life(58, LifeStatus.Employed);
-        User.AppendIncome("青禾科技程序员", 5000);
+        Me.Job = 102;
+        Me.Company = "青禾科技";
+        User.AppendIncome("青禾科技测试员", 5000);
         Year();
         Assert.Equal(5000, User.Money);
         Assert.Equal(1, Me.JobTime);
@@ -99,16 +101,40 @@ public class YearTests
         Assert.Equal(LifeStatus.Retirement, Me.LifeStatus);
         Assert.Empty(User.Incomes);
         Assert.Equal(10000, User.Money);
+        Assert.Equal("测试员", Dialog.Instance().GenerateTombInfo(Me, "意外").Cancer);
     }
 
     [Fact]
-    public void PrisonReleasesAtTheEndOfTheSentence()
+    public void APrisonerMeetsThePrisonEventsGraduatesInsideAndIsReleasedAtTheEnd()
     {
         Life(30);
-        Prison.Instance().EnterPrison(2, "盗窃");
-        Year(false);
+        User.isStartUniversity = true;
+        User.years = 1;
+        User.UniversityName = "远山学院";
+        User.Majorname = "数学";
+        // The data's bar fight, then a year whose event roll is below the escape's chance.
+        var trees = Resources.Load<ForestData>("Events/Forest").Trees;
+        trees.Find(tree => tree.Title == "酒吧冲突").Children[0].Effects.ForEach(effect => effect.Invoke(null));
+        TestGame.Click("继续");
+        uint seed = 0;
+        do
+        {
+            MersenneTwister.MT19937.init_genrand(++seed);
+        }
+        while (MersenneTwister.MT19937.Real2() >= 0.2);
+        MersenneTwister.MT19937.init_genrand(seed);
+        Status.Instance().NextYear();
+        Assert.Contains("我从远山学院数学专业毕业了", User.Records);
         Assert.Equal(LifeStatus.Prison, Me.LifeStatus);
-        Year(false);
+
+        // A failed escape only adds to the sentence.
+        TestGame.Click("一起越狱");
+        TestGame.Click("翻越围墙");
+        Assert.Equal((LifeStatus.Prison, 4, 3), (Me.LifeStatus, User.PrisinYears, User.AllPrisonYears));
+        for (int i = 0; i < 4; i++)
+        {
+            Year(false);
+        }
         Assert.Equal(LifeStatus.Unemployed, Me.LifeStatus);
         Assert.Equal(0, User.PrisinYears);
         Assert.Contains("我刑满释放了", User.Records);
@@ -134,6 +160,12 @@ public class YearTests
         TestGame.Click("我是双性恋");
         Assert.Equal(Sexuality.Bisexual, Me.Sexuality);
         Assert.Contains("遵从自己内心的选择，我是双性恋", TestGame.Screen());
+
+        // The next life's card at 6 carries nothing of this choice.
+        Life(6);
+        User.UpdateAllProperty();
+        TestGame.Click("个人资料");
+        Assert.DoesNotContain("性取向", TestGame.Screen());
     }
 
     [Fact]
