@@ -468,6 +468,7 @@ namespace MyLife
             // The panel is opened through the GameCanvas reference but filled through this class's
             // DeathPanel field, so both must point at the same object.
             MonoSingleton<GameCanvas>.Instance().DeathPanel.ShowPanel();
+            this.DeathPanel.transform.Find("HistoryRecord").gameObject.SetActive(false);
             // The sprite lookup is skipped when the avatar database is missing, but int.Parse
             // still throws on a non-numeric image id.
             this.DeathPanel.transform.Find("Tomb/Image").GetComponent<Image>().sprite = Singleton<Database>.Instance.GetDatabase<AvatarDatabase>()?.GetSprite(int.Parse(info.DeadImageId));

@@ -55,7 +55,7 @@ public class RankTests : IDisposable
         var other = new WWWForm();
         foreach (var (key, value) in new[] { ("SaveName", "别人的存档"), ("ID", "another-player"), ("Worth", "99999999"),
             ("DeadAge", "99"), ("Sweeters", "99"), ("HookTime", "99"), ("DeadImageId", "1"), ("Prisons", "4"),
-            ("HappinessAmount", "0.5"), ("KarmaAmount", "0.5") })
+            ("HappinessAmount", "0.5"), ("KarmaAmount", "0.5"), ("HistoryRecord", "别人的生平") })
         {
             other.AddField(key, value);
         }
@@ -121,10 +121,16 @@ public class RankTests : IDisposable
         TestGame.Click("关闭");
         Assert.StartsWith("排行榜", TestGame.Screen());
 
-        // A life with a sentence, opened after one without, shows its prison line again.
+        // A life with a sentence, opened after one without, shows its prison line again, and
+        // no history until its own is asked for.
         Assert.DoesNotContain("曾获刑期", tomb);
         TestGame.Click("别人的存档");
         Assert.Contains("曾获刑期：4年", TestGame.Screen());
+        string mine = UserInfo.Instance.Records.First(r => !r.Contains("<"));
+        Assert.DoesNotContain(mine, TestGame.Screen());
+        TestGame.Click("生平");
+        Assert.Contains("别人的生平", TestGame.Screen());
+        Assert.DoesNotContain(mine, TestGame.Screen());
         TestGame.Click("关闭");
         TestGame.Click("关闭");
         Assert.Equal(main, TestGame.Screen());

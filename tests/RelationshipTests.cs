@@ -42,6 +42,13 @@ public class RelationshipTests
         TestGame.Click("参加葬礼");
         Assert.Equal(lover.Money, User.Money);
         Assert.False(new Condition(Me).HasLover());
+
+        // A new lover after the death ends nothing with the dead.
+        TestGame.Click("继续");
+        var next = Date();
+        Assert.NotEqual(lover, next);
+        Assert.DoesNotContain(User.Records, r => r.Contains("分手"));
+        Assert.Equal($"我和{next.Name}在一起了", User.Records.Last());
     }
 
     [Fact]
