@@ -16,10 +16,10 @@ namespace MyLife
             ShowDialog(person, title, content, active ? "表白" : "接受", active ? "算了" : "拒绝", () =>
             {
                 UserInfo info = Singleton<UserInfo>.Instance;
-                Person former = Singleton<PersonCollection>.Instance.FindPerson(info.Me.Lover);
-                if (former != null && !former.IsDead)
+                if (new Condition(info.Me).HasLover())
                 {
-                    MonoSingleton<GameCanvas>.Instance().RelationshipPanel.BreakUp(former);
+                    MonoSingleton<GameCanvas>.Instance().RelationshipPanel
+                        .BreakUp(Singleton<PersonCollection>.Instance.FindPerson(info.Me.Lover));
                 }
 
                 info.Me.Lover = person.InstanceID;
