@@ -290,14 +290,12 @@ namespace MyLife
                         {
                             if (mother ==null || mother.LifeStatus == LifeStatus.Death)
                             {
-                                // Lifted nullable addition: if either parent is null the sum is
-                                // null and nothing is inherited, so an inheritance is paid only
-                                // when both parent records still exist and are both dead.
-                                int? sum = father?.Money + mother?.Money; //统计金额
-                                // Reached only when both parents were found and their estate is
-                                // not yet paid; their combined money is added to the player, shown
-                                // in a queued result popup and written to the history record, and
-                                // is then gone, so the second funeral of a year pays nothing.
+                                // A missing parent record counts as dead and leaves nothing.
+                                int? sum = (father?.Money ?? 0) + (mother?.Money ?? 0); //统计金额
+                                // Reached only while the estate is not yet paid; the combined money
+                                // is added to the player, shown in a queued result popup and
+                                // written to the history record, and is then gone, so the second
+                                // funeral of a year pays nothing.
                                 if (sum > 0)
                                 {
                                     ShowResultDialog(Localization.L.GetString("继承遗产"),
@@ -305,7 +303,14 @@ namespace MyLife
                                         Display.AddLast);
                                     MonoSingleton<HistoryRecord>.Instance().Append(Utility.Text.Format(Localization.L.GetString("我继承了我{0}的一笔遗产，共计{1}元"),person.Appellation, Utility.Text.FormatNumber((long?)sum.Value)));
                                     Singleton<UserInfo>.Instance.UpdateMoney(sum.Value); //加钱
-                                    father.Money = mother.Money = 0;
+                                    if (father != null)
+                                    {
+                                        father.Money = 0;
+                                    }
+                                    if (mother != null)
+                                    {
+                                        mother.Money = 0;
+                                    }
                                 }
                                
                             }                         
@@ -385,8 +390,7 @@ namespace MyLife
             wwwF.AddField("HistoryRecord", rec);
             wwwF.AddField("Sweeters", info.Sweeters.ToString());
             wwwF.AddField("HookTime",info.HookTime);
-            // This field is sent the HookTime value.
-            wwwF.AddField("VersionNumber",info.HookTime);
+            wwwF.AddField("VersionNumber",Application.version);
             wwwF.AddField("DeadImageId",info.DeadImageId.ToString());
             GameObject dialog = GameObject.Instantiate(MonoSingleton<GameCanvas>.Instance().CustomDialogNoDestroy,
                 MonoSingleton<GameCanvas>.Instance().DialogContainer);
@@ -671,7 +675,7 @@ namespace MyLife
             
             info.Family = Utility.Text.Format(
                 Localization.L.GetString("{0}因{1}去世，享年{2}岁，他的葬礼由{3}主持"),
-                Singleton<UserInfo>.Instance.Me.Name, reason, person.Age,Singleton<UserInfo>.Instance.Me.Children?.Count==0?"殡仪馆司仪":child.Name);
+                Singleton<UserInfo>.Instance.Me.Name, reason, person.Age,(Singleton<UserInfo>.Instance.Me.Children?.Count ?? 0)==0?"殡仪馆司仪":child.Name);
 
             string life = string.Empty;
             string tombstone = string.Empty;

@@ -284,7 +284,7 @@ namespace MyLife
                 Person father = Singleton<PersonCollection>.Instance.FindPerson(Singleton<UserInfo>.Instance.Me.Father);
                 Person mother = Singleton<PersonCollection>.Instance.FindPerson(Singleton<UserInfo>.Instance.Me.Mother);
                 // Parents can pay only while at least one of them is alive.
-                if (!father.IsDead || !mother.IsDead)
+                if (father?.IsDead == false || mother?.IsDead == false)
                 {
                     Button askForParent = Instantiate(GameCanvas.Instance().Option, container);
                     askForParent.transform.Find("Text").GetComponent<Text>().text = Localization.L.GetString("希望父母出钱");
@@ -306,13 +306,13 @@ namespace MyLife
                             int relationsSum = 0;
                             int number = 0;
 
-                            if (father.IsDead == false)
+                            if (father?.IsDead == false)
                             {
                                 number++;
                                 relationsSum += father.Relationship;
                             }
 
-                            if (mother.IsDead == false)
+                            if (mother?.IsDead == false)
                             {
                                 number++;
                                 relationsSum += mother.Relationship;

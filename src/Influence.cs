@@ -179,7 +179,7 @@ namespace MyLife
         {
             // The age is rolled from age.x to age.y.
             Person lover = new Person(gender, Utility.Random.GetRandom(age.x, age.y), null, null);
-            MonoSingleton<GameCanvas>.Instance().LovePanel.ShowHookUpDialog(lover, title, content);
+            MonoSingleton<GameCanvas>.Instance().LovePanel.ShowHookUpDialog(lover, title, content, go, notMyType);
         }
 
         [Description("进监狱（刑期，原因）")]

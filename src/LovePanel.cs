@@ -29,22 +29,33 @@ namespace MyLife
                 info.Sweeters++;
                 MonoSingleton<HistoryRecord>.Instance()
                     .Append(Utility.Text.Format(Localization.L.GetString("我和{0}在一起了"), person.Name));
-            }, "我拒绝了{0}");
+            }, () => MonoSingleton<HistoryRecord>.Instance()
+                .Append(Utility.Text.Format(Localization.L.GetString("我拒绝了{0}"), person.Name)));
         }
 
-        public void ShowHookUpDialog(Person person, string title, string content)
+        /// <summary>约 leads to the go result and 不约 to the notMyType one: Accept spends the night, Refuse passes.</summary>
+        public void ShowHookUpDialog(Person person, string title, string content, Result go, Result notMyType)
         {
-            ShowDialog(person, title, content, "约", "不约", () =>
+            void Outcome(Result result)
             {
+                if (result == Result.Refuse)
+                {
+                    MonoSingleton<HistoryRecord>.Instance()
+                        .Append(Utility.Text.Format(Localization.L.GetString("我没有和{0}约"), person.Name));
+                    return;
+                }
+
                 Singleton<UserInfo>.Instance.HookTimes++;
                 Singleton<UserInfo>.Instance.Sweeters++;
                 MonoSingleton<HistoryRecord>.Instance()
                     .Append(Utility.Text.Format(Localization.L.GetString("我和{0}度过了一夜"), person.Name));
-            }, "我没有和{0}约");
+            }
+
+            ShowDialog(person, title, content, "约", "不约", () => Outcome(go), () => Outcome(notMyType));
         }
 
         private void ShowDialog(Person person, string title, string content, string yes, string no, Action accept,
-            string declineRecord)
+            Action decline)
         {
             GameObject customDialog = NewDialog(Localization.L.GetString("爱情"), title, content,
                 Utility.Text.Format(Localization.L.GetString("{0}，{1}岁"), person.Name, person.Age));
@@ -56,8 +67,7 @@ namespace MyLife
             });
             AddOption(container, no, () =>
             {
-                MonoSingleton<HistoryRecord>.Instance()
-                    .Append(Utility.Text.Format(Localization.L.GetString(declineRecord), person.Name));
+                decline();
                 Destroy(customDialog);
             });
             MonoSingleton<Dialog>.Instance().AddLast(customDialog);

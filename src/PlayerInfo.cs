@@ -404,9 +404,7 @@ namespace MyLife
                 {
                     price = UnityEngine.Random.Range(1000, 1500);
                 }
-                // The price is concatenated before the lookup, so the key passed to L.GetString
-                // changes with every draw.
-                priceText.text = L.GetString("花费：¥" + price);
+                priceText.text = L.GetString("花费：¥") + price;
                 Transform OptionContainer = dialog.Find("OptionContainer");
 
                 Button option1 = Instantiate(GameCanvas.Instance().Option, OptionContainer);
@@ -467,7 +465,7 @@ namespace MyLife
                 {
                     price = UnityEngine.Random.Range(3000, 5000);
                 }
-                priceText.text = L.GetString("花费：¥" + price);
+                priceText.text = L.GetString("花费：¥") + price;
                 Transform OptionContainer = dialog.Find("OptionContainer");
 
                 Button option1 = Instantiate(GameCanvas.Instance().Option, OptionContainer);

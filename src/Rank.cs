@@ -53,6 +53,8 @@ namespace MyLife
 
             if (Singleton<UserInfo>.Instance.isCanSeeRank)
             {
+                // A fetch still waiting is stopped, so a second tap does not add its rows twice.
+                StopAllCoroutines();
                 StartCoroutine(GetWorth());
             }
             else
@@ -85,13 +87,13 @@ namespace MyLife
             }
             string url = "http://rank.example:4399/GetWorthRank";
             WWW www = new WWW(url);
-            // The loading indicator is hidden only after a successful response, so on a request
-            // error it stays visible.
+            // The loading indicator is hidden once the response or the request error arrives.
             LoadGameObject.SetActive(true);
             yield return www;
             if (www.error != null)
             {
                 Debug.Log("error is :" + www.error);
+                LoadGameObject.SetActive(false);
             }
             else
             {
@@ -153,6 +155,7 @@ namespace MyLife
         {
             if (Singleton<UserInfo>.Instance.isCanSeeRank)
             {
+                StopAllCoroutines();
                 StartCoroutine(GetAge());
             }
             else
@@ -189,6 +192,7 @@ namespace MyLife
             if (www.error != null)
             {
                 Debug.Log("error is :" + www.error);
+                LoadGameObject.SetActive(false);
             }
             else
             {
@@ -239,6 +243,7 @@ namespace MyLife
         {
             if (Singleton<UserInfo>.Instance.isCanSeeRank)
             {
+                StopAllCoroutines();
                 StartCoroutine(GetSweeters());
             }
             else
@@ -274,6 +279,7 @@ namespace MyLife
             if (www.error != null)
             {
                 Debug.Log("error is :" + www.error);
+                LoadGameObject.SetActive(false);
             }
             else
             {
@@ -324,6 +330,7 @@ namespace MyLife
             if (Singleton<UserInfo>.Instance.isCanSeeRank)
             {
 
+                StopAllCoroutines();
                 StartCoroutine(GetHookTime());
             }
             else
@@ -359,6 +366,7 @@ namespace MyLife
             if (www.error != null)
             {
                 Debug.Log("error is :" + www.error);
+                LoadGameObject.SetActive(false);
             }
             else
             {

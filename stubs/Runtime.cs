@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using LitJson;
 
 namespace UnityEngine
@@ -116,6 +117,9 @@ namespace UnityEngine
                 return path;
             }
         }
+
+        /// <summary>The running program's version (Unity's bundle version).</summary>
+        public static string version => Assembly.GetEntryAssembly()?.GetName().Version?.ToString() ?? string.Empty;
 
         public static void Quit()
         {

@@ -77,6 +77,7 @@ public class RankTests : IDisposable
         Assert.Equal(name, kept["Name"]);
         Assert.Equal(Singleton<PlayerGuid>.Instance.PlayerId, kept["ID"]);
         Assert.Equal(string.Join("?", UserInfo.Instance.Records), kept["HistoryRecord"]);
+        Assert.Equal(Application.version, kept["VersionNumber"]);
         Assert.Null(m_Server.Find(""));
 
         // The tombstone of the death, then the rank panel from the main screen.
@@ -155,11 +156,11 @@ public class RankTests : IDisposable
         TestGame.Click("继续");
         Assert.False(Rank.Instance().LoadGameObject.activeSelf);
 
-        // A failed fetch leaves the loading line up and no rows.
+        // A failed fetch takes the loading line down and adds no rows.
         UserInfo.Instance.isCanSeeRank = true;
         TestGame.Click("财富榜");
         string screen = TestGame.Screen();
-        Assert.Contains("加载中", screen);
+        Assert.DoesNotContain("加载中", screen);
         Assert.Empty(Rows(Rank.Instance().WorthContent));
         TestGame.Click("关闭");
     }

@@ -60,6 +60,12 @@ public class RelationshipTests
         Assert.Null(Me.Lover);
         Assert.Equal((0, 1, 1), (User.Lovers, User.Sweeters, User.HookTimes));
         Assert.Contains("度过了一夜", User.Records.Last());
+
+        // Each answer leads to the result the event gives it.
+        Influence.ShowHookUpSomeoneDialog(Gender.Female, new Vector2Int(20, 30), Result.Refuse, Result.Accept, "酒吧", "有人约你");
+        TestGame.Click("约");
+        Assert.Equal(1, User.HookTimes);
+        Assert.Contains("我没有和", User.Records.Last());
     }
 
     [Fact]
