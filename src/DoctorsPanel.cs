@@ -47,12 +47,12 @@ namespace MyLife
             return name;
         }
 
-        public string GetName1()
+        public string GetMaleName()
         {
             return GetAllName(1);
         }
 
-        public string GetName2()
+        public string GetFemaleName()
         {
             return GetAllName(2);
         }
@@ -78,33 +78,33 @@ namespace MyLife
             
             // The chosen potion name is passed on so the death cause and the dialog name the same
             // potion.
-            string[] wlys = new string[4] {Localization.L.GetString("神仙土"),Localization.L.GetString("铃兰散"),Localization.L.GetString("九转丹"),Localization.L.GetString("海龙液")};
+            string[] potions = new string[4] {Localization.L.GetString("神仙土"),Localization.L.GetString("铃兰散"),Localization.L.GetString("九转丹"),Localization.L.GetString("海龙液")};
 
             switch (doc)
             {
                 case Doctors.MedicalDoctor:
                     string title = Localization.L.GetString("医生");
                     string info = Localization.L.GetString("请问您要咨询哪一位医生？");
-                    string cast = Localization.L.GetString("咨询费：¥");
+                    string costLabel = Localization.L.GetString("咨询费：¥");
                     // Flat fee for a consultation; treatment prices are rolled separately per
                     // illness.
                     int price = 50;
-                    string option1 = GetName1()+Localization.L.GetString("医生");
-                    string option2 = GetName2()+Localization.L.GetString("医生");
-                    ShowTreatmentPanel(title,info,cast,price,option1,option2,doc,string.Empty);
+                    string option1 = GetMaleName()+Localization.L.GetString("医生");
+                    string option2 = GetFemaleName()+Localization.L.GetString("医生");
+                    ShowTreatmentPanel(title,info,costLabel,price,option1,option2,doc,string.Empty);
                     break;
                 case Doctors.WitchDoctor:
 
                     // Integer Range excludes the upper bound, so num is 0..3 and always indexes
-                    // wlys.
+                    // potions.
                     int num = UnityEngine.Random.Range(0, 4);
-                    string title3 = Localization.L.GetString("方士");
-                    string info3 = Localization.L.GetString("方士给你提供了") + wlys[num];
-                    string cast3 = Localization.L.GetString("花费：¥");
-                    int price3 = 204;
-                    string option13 = Localization.L.GetString("求取仙药");
-                    string option23 = Localization.L.GetString("我再想想");
-                    ShowTreatmentPanel(title3,info3,cast3,price3,option13,option23,doc,wlys[num]);
+                    string healerTitle = Localization.L.GetString("方士");
+                    string offer = Localization.L.GetString("方士给你提供了") + potions[num];
+                    string healerCostLabel = Localization.L.GetString("花费：¥");
+                    int potionPrice = 204;
+                    string askOption = Localization.L.GetString("求取仙药");
+                    string declineOption = Localization.L.GetString("我再想想");
+                    ShowTreatmentPanel(healerTitle,offer,healerCostLabel,potionPrice,askOption,declineOption,doc,potions[num]);
                     break;
             }
         }
@@ -113,8 +113,8 @@ namespace MyLife
         /// The last argument is the potion name, used only by the healer branch; doctors pass an
         /// empty string.
         /// </summary>
-        private void ShowTreatmentPanel(string title,string info,string cast,int price,
-            string option1, string option2, Doctors doc,string i)
+        private void ShowTreatmentPanel(string title,string info,string costLabel,int price,
+            string option1, string option2, Doctors doc,string potion)
         {
             var customBg = Instantiate(MonoSingleton<GameCanvas>.Instance().CustomDialog,
                 MonoSingleton<GameCanvas>.Instance().DialogContainer);
@@ -130,7 +130,7 @@ namespace MyLife
             if (UserInfo.Instance.Me.Age > 17)
             {
                 var cost = GameObject.Instantiate(MonoSingleton<GameCanvas>.Instance().Text, dialogContent);
-                cost.text = cast+price;
+                cost.text = costLabel+price;
             }
 
 
@@ -149,21 +149,21 @@ namespace MyLife
             switch (doc)
             {
                 case Doctors.MedicalDoctor:
-                    guide1.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
+                    guide1.onClick.AddListener(() =>
                     {
                         // Sicks is read when the button is clicked, not when the dialog is built,
                         // so illnesses gained or cured in between are reflected.
                         Doctor(UserInfo.Instance.Me.Sicks,option1,price,customBg);
                     });
-                    guide2.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
+                    guide2.onClick.AddListener(() =>
                     {
                         Doctor(UserInfo.Instance.Me.Sicks,option2,price,customBg);
                     });
                     break;
                 case Doctors.WitchDoctor:
-                    guide1.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
+                    guide1.onClick.AddListener(() =>
                     {
-                        GetWitchDoctor(info,price,customBg,i);
+                        GetWitchDoctor(info,price,customBg,potion);
                     });
                     // The healer offers a single choice; the shared "think again" button below
                     // closes the dialog instead.
@@ -173,7 +173,7 @@ namespace MyLife
             
             var nb = Instantiate(MonoSingleton<GameCanvas>.Instance().Option, op);
             nb.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text = Localization.L.GetString("我再想想");
-            nb.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
+            nb.onClick.AddListener(() =>
             {
                 DestroyCus(customBg);
             });
@@ -227,8 +227,8 @@ namespace MyLife
                     var resultDialog = resultDialogObj.transform.Find("Dialog");
                     resultDialog.Find("Header").GetComponent<UnityEngine.UI.Text>().text = Localization.L.GetString("医疗");
                     resultDialog.Find("Title").GetComponent<UnityEngine.UI.Text>().text = doctorname;
-                    var constent = resultDialog.Find("Content");
-                    var t = Instantiate(MonoSingleton<GameCanvas>.Instance().Text, constent);
+                    var content = resultDialog.Find("Content");
+                    var t = Instantiate(MonoSingleton<GameCanvas>.Instance().Text, content);
                     t.text = Utility.Text.Format(Localization.L.GetString("{0}诊断你当前健康，并未得病"), doctorname);
                     MonoSingleton<Dialog>.Instance().AddLast(resultDialogObj, AnimType.Scale);
                 }
@@ -251,7 +251,7 @@ namespace MyLife
                     {
                         var option = Instantiate(MonoSingleton<GameCanvas>.Instance().Option, op);
                         option.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text = sickName;
-                        option.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
+                        option.onClick.AddListener(() =>
                         {
                             // The lookup runs on click, after the loop below has filled prices, so
                             // each button gets its own illness's rolled price.
@@ -289,7 +289,7 @@ namespace MyLife
 
                     var go = Instantiate(MonoSingleton<GameCanvas>.Instance().Option, op);
                     go.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text = Localization.L.GetString("我再想想");
-                    go.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
+                    go.onClick.AddListener(() =>
                     {
                         DestroyCus(customBg);
                     });
@@ -343,9 +343,7 @@ namespace MyLife
                     var info = Instantiate(MonoSingleton<GameCanvas>.Instance().Text, dialogContent);
                     info.text = Utility.Text.Format(Localization.L.GetString("{0}的治疗非常成功，你不再患有{1}"),docname,sickName);
                     
-                    var ds = Utility.Text.Format(Localization.L.GetString("{0}的治疗非常成功，我不再患有{1}"),docname,sickName);
-                    
-                    MonoSingleton<HistoryRecord>.Instance().Append(ds);
+                    MonoSingleton<HistoryRecord>.Instance().Append(Utility.Text.Format(Localization.L.GetString("{0}的治疗非常成功，我不再患有{1}"),docname,sickName));
                     
                     UserInfo.Instance.Me.Cure(sickName);
                     if (UserInfo.Instance.Me.Age > 17)
@@ -367,9 +365,7 @@ namespace MyLife
                     var info = Instantiate(MonoSingleton<GameCanvas>.Instance().Text, dialogContent);
                     info.text = Utility.Text.Format(Localization.L.GetString("{0}治疗失败了"),docname);
                     
-                    var ds = Utility.Text.Format(Localization.L.GetString("{0}治疗失败了，我依然患有{1}"),docname,sickName);
-                    
-                    MonoSingleton<HistoryRecord>.Instance().Append(ds);
+                    MonoSingleton<HistoryRecord>.Instance().Append(Utility.Text.Format(Localization.L.GetString("{0}治疗失败了，我依然患有{1}"),docname,sickName));
                     
                     MonoSingleton<Dialog>.Instance().AddLast(resultDialogObj,AnimType.Scale);
                 }
@@ -383,10 +379,10 @@ namespace MyLife
         }
         
         /// <summary>
-        /// s is the offer text shown in the dialog and i is the potion name used for the death
-        /// cause and the no-effect notice.
+        /// offer is the text shown in the dialog and potion the name used for the death cause and
+        /// the no-effect notice.
         /// </summary>
-        private void GetWitchDoctor(string s, int price, GameObject cus,string i)
+        private void GetWitchDoctor(string offer, int price, GameObject cus,string potion)
         {
             Destroy(cus);
             // Unlike the doctor, the healer has no age exemption, so minors must also afford the
@@ -412,7 +408,7 @@ namespace MyLife
                 int num = (int)(MersenneTwister.MT19937.Real2() * 100);
                 if (num < 80)
                 {
-                    UserInfo.Instance.Me.Dead(Utility.Text.Format(Localization.L.GetString("服下了{0}"),i));
+                    UserInfo.Instance.Me.Dead(Utility.Text.Format(Localization.L.GetString("服下了{0}"),potion));
                     // Both this panel and the activities panel are hidden after death so no
                     // further actions can be picked.
                     HidePanel();
@@ -427,11 +423,9 @@ namespace MyLife
                     resultDialog.Find("Title").GetComponent<UnityEngine.UI.Text>().text = Localization.L.GetString("方士");
                     var dialogContent = resultDialog.Find("Content");
                     var info = Instantiate(MonoSingleton<GameCanvas>.Instance().Text, dialogContent);
-                    info.text = Utility.Text.Format(Localization.L.GetString("你吃下了{0},但是并没有什么用"),i);
+                    info.text = Utility.Text.Format(Localization.L.GetString("你吃下了{0},但是并没有什么用"),potion);
 
-                    var ds = Utility.Text.Format(Localization.L.GetString("我吃下了{0},但是并没有什么用"),i);
-                    
-                    MonoSingleton<HistoryRecord>.Instance().Append(ds);
+                    MonoSingleton<HistoryRecord>.Instance().Append(Utility.Text.Format(Localization.L.GetString("我吃下了{0},但是并没有什么用"),potion));
                     
                     MonoSingleton<Dialog>.Instance().AddLast(resultDialogObj,AnimType.Scale);
                 }

@@ -27,23 +27,23 @@ namespace MyLife
 
             // The fee is captured by the button's lambda and passed to GoToGym, so the price shown
             // here and the price checked and charged there stay the same value.
-            int cast = 21;
+            int cost = 21;
             var moneyCost = GameObject.Instantiate(GameCanvas.Instance().Text, parent);
-            moneyCost.text = Localization.L.GetString("花费：¥") + cast;
+            moneyCost.text = Localization.L.GetString("花费：¥") + cost;
 
 
             Transform container = dialog.Find("OptionContainer");
             Button goGym = GameObject.Instantiate(GameCanvas.Instance().Option, container);
             goGym.transform.Find("Text").GetComponent<Text>().text = Localization.L.GetString("去健身房");
-            goGym.GetComponent<Button>().onClick.AddListener(() =>
+            goGym.onClick.AddListener(() =>
             {
-                GoToGym(cast, cusDiag);
+                GoToGym(cost, cusDiag);
           
 
             });
             Button notGo = GameObject.Instantiate(GameCanvas.Instance().Option, container);
             notGo.transform.Find("Text").GetComponent<Text>().text = Localization.L.GetString("我再想想");
-            notGo.GetComponent<Button>().onClick.AddListener(() =>
+            notGo.onClick.AddListener(() =>
             {
                 DestroyCus(cusDiag);
             });
@@ -55,7 +55,7 @@ namespace MyLife
         /// and applies the outing. When money equals the fee exactly, the visit goes ahead and
         /// leaves zero.
         /// </summary>
-        public void GoToGym(int cast, GameObject cus)
+        public void GoToGym(int cost, GameObject cus)
         {
             // The confirmation and all panels are removed before any result dialog is added, so
             // only the outcome stays on screen.
@@ -63,7 +63,7 @@ namespace MyLife
             HideAllPanel();
             // The check is strict, so a fee of 21 with exactly 21 in hand passes. On failure
             // nothing is charged and no diary entry is written.
-            if (UserInfo.Instance.Money < cast)
+            if (UserInfo.Instance.Money < cost)
             {
                 GameObject cusDiag2 = GameObject.Instantiate(GameCanvas.Instance().CustomDialogTapDestroy, GameCanvas.Instance().DialogContainer);
                 Transform dialog2 = cusDiag2.transform.Find("Dialog");
@@ -78,7 +78,7 @@ namespace MyLife
             {
                 // The fee is charged on every visit, even when the yearly stat gain below has
                 // already been used up this year.
-                UserInfo.Instance.UpdateMoney(-cast);
+                UserInfo.Instance.UpdateMoney(-cost);
                 bool random = false;
                 // Stats rise only on the first gym visit of the year. Range(2, 5) on ints excludes
                 // the upper bound, so each gain is 2, 3 or 4.
@@ -113,8 +113,7 @@ namespace MyLife
 
                 // The diary entry is written on every paid visit, whether or not an event fired or
                 // stats changed.
-                string recordContent = Localization.L.GetString("我去健身房锻炼了身体");
-                HistoryRecord.Instance().Append(recordContent);
+                HistoryRecord.Instance().Append(Localization.L.GetString("我去健身房锻炼了身体"));
             }
         }
 
@@ -141,13 +140,13 @@ namespace MyLife
             Transform container = dialog.Find("OptionContainer");
             Button goLib = GameObject.Instantiate(GameCanvas.Instance().Option, container);
             goLib.transform.Find("Text").GetComponent<Text>().text = Localization.L.GetString("去图书馆");
-            goLib.GetComponent<Button>().onClick.AddListener(() =>
+            goLib.onClick.AddListener(() =>
             {
                 GoToLib(cusDiag);
                 });
             Button notGo = GameObject.Instantiate(GameCanvas.Instance().Option, container);
             notGo.transform.Find("Text").GetComponent<Text>().text = Localization.L.GetString("我再想想");
-            notGo.GetComponent<Button>().onClick.AddListener(() =>
+            notGo.onClick.AddListener(() =>
             {
                 DestroyCus(cusDiag);
             });
@@ -182,8 +181,7 @@ namespace MyLife
                 Dialog.Instance().AddLast(cusDialog, AnimType.Scale);
             }
 
-            string recordContent = Localization.L.GetString("我去图书馆学到了新的知识");
-            HistoryRecord.Instance().Append(recordContent);
+            HistoryRecord.Instance().Append(Localization.L.GetString("我去图书馆学到了新的知识"));
         }
 
         /// <summary>
@@ -207,7 +205,7 @@ namespace MyLife
             Transform container = dialog.Find("OptionContainer");
             Button goGym = GameObject.Instantiate(GameCanvas.Instance().Option, container);
             goGym.transform.Find("Text").GetComponent<Text>().text = Localization.L.GetString("练习瑜伽");
-            goGym.GetComponent<Button>().onClick.AddListener(() =>
+            goGym.onClick.AddListener(() =>
             {
                 GoToMeditation(cusDiag);
 
@@ -215,7 +213,7 @@ namespace MyLife
             });
             Button notGo = GameObject.Instantiate(GameCanvas.Instance().Option, container);
             notGo.transform.Find("Text").GetComponent<Text>().text = Localization.L.GetString("我再想想");
-            notGo.GetComponent<Button>().onClick.AddListener(() =>
+            notGo.onClick.AddListener(() =>
             {
                 DestroyCus(cusDiag);
             });
@@ -263,8 +261,7 @@ namespace MyLife
                     Dialog.Instance().AddLast(cusDialog, AnimType.Scale);
                 }
 
-                string recordContent = Localization.L.GetString("我练习了瑜伽，精神更加放松了");
-                HistoryRecord.Instance().Append(recordContent);
+                HistoryRecord.Instance().Append(Localization.L.GetString("我练习了瑜伽，精神更加放松了"));
             }
         }
 

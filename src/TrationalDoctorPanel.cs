@@ -21,7 +21,7 @@ namespace MyLife
         /// Maps a therapy index 0–3 to its localized name. Any other value returns the previous
         /// Actionname unchanged.
         /// </summary>
-        public string ActionNumber(int type)
+        public string ActionName(int type)
         {
             switch (type)
             {
@@ -42,7 +42,7 @@ namespace MyLife
             return Actionname;
         }
         /// <summary>
-        /// Takes a 1-based selector (1–4), unlike the 0-based title index used elsewhere. Other
+        /// Takes a 1-based selector (1–4), unlike the 0-based therapy index used elsewhere. Other
         /// values do nothing.
         /// </summary>
         public void SwitchAlternativeType(int t)
@@ -67,8 +67,8 @@ namespace MyLife
         }
         void AlternativeAction(AlternativeDoctor alt)
         {
-            var title1 = L.GetString("参加理疗");
-            var priceVal = L.GetString("费用：¥");
+            var doit = L.GetString("参加理疗");
+            var costLabel = L.GetString("费用：¥");
 
             switch (alt)
             {
@@ -78,23 +78,23 @@ namespace MyLife
                     var ac = L.GetString("针灸");
                     var accPrice = 59;
                     var accInfo = L.GetString("今天去做一下") + ac;
-                    // The second argument is the title index that ActionNumber and the happiness
+                    // The second argument is the therapy index that ActionName and the happiness
                     // table in Doit expect. It must stay in step with those switches.
-                    ShowAlternativeDoctor(accPrice, 0, accInfo, priceVal, title1);
+                    ShowAlternativeDoctor(accPrice, 0, accInfo, costLabel, doit);
 
                     break;
                 case AlternativeDoctor.Chiropractor:
                     var ap = L.GetString("按摩");
                     var apPrice = 113;
                     var apInfo = L.GetString("今天去做一下") + ap;
-                    ShowAlternativeDoctor(apPrice, 1, apInfo, priceVal, title1);
+                    ShowAlternativeDoctor(apPrice, 1, apInfo, costLabel, doit);
 
                     break;
                 case AlternativeDoctor.HomeopathicDoctor:
                     var fc = L.GetString("足疗");
                     var fcPrice = 227;
                     var fcInfo = L.GetString("今天去做一下") + fc;
-                    ShowAlternativeDoctor(fcPrice, 2, fcInfo, priceVal, title1);
+                    ShowAlternativeDoctor(fcPrice, 2, fcInfo, costLabel, doit);
 
 
                     break;
@@ -102,7 +102,7 @@ namespace MyLife
                     var shuiliao = L.GetString("水疗");
                     int shuiliaoPrice = 81;
                     var shuiliaoInfo = L.GetString("今天去做一下") + shuiliao;
-                    ShowAlternativeDoctor(shuiliaoPrice, 3, shuiliaoInfo, priceVal, title1);
+                    ShowAlternativeDoctor(shuiliaoPrice, 3, shuiliaoInfo, costLabel, doit);
 
 
                     break;
@@ -113,10 +113,9 @@ namespace MyLife
 
 
         /// <summary>
-        /// Here title is the 0–3 therapy index, not display text. The ActionNumber call resolves it
-        /// to the name.
+        /// therapy is the 0–3 index; ActionName resolves it to the name shown.
         /// </summary>
-        void ShowAlternativeDoctor(int price, int title, string info, string cast, string doit)
+        void ShowAlternativeDoctor(int price, int therapy, string info, string costLabel, string doit)
         {
 
             GameObject customBg = GameObject.Instantiate<GameObject>(GameCanvas.Instance().CustomDialog, GameCanvas.Instance().DialogContainer);
@@ -126,14 +125,14 @@ namespace MyLife
 
             Transform dialog = customBg.transform.Find("Dialog");
             dialog.Find("Header").GetComponent<Text>().text = L.GetString("理疗");
-            dialog.Find("Title").GetComponent<Text>().text = ActionNumber(title);
+            dialog.Find("Title").GetComponent<Text>().text = ActionName(therapy);
             Transform content = dialog.Find("Content");
 
             Text t1 = GameObject.Instantiate(GameCanvas.Instance().Text, content);
             t1.text = info;
 
             Text t2 = GameObject.Instantiate(GameCanvas.Instance().Text, content);
-            t2.text = cast + price;
+            t2.text = costLabel + price;
 
 
             Transform options = dialog.Find("OptionContainer");
@@ -144,16 +143,16 @@ namespace MyLife
             b_sure.gameObject.SetActive(true);
             b_sure.transform.Find("Text").GetComponent<Text>().text = doit;
 
-            b_sure.GetComponent<Button>().onClick.AddListener(() =>
+            b_sure.onClick.AddListener(() =>
             {
 
-                Doit(customBg, price, title);
+                Doit(customBg, price, therapy);
 
             });
 
             Button b_cancel = GameObject.Instantiate(GameCanvas.Instance().Option, options);
             b_cancel.transform.Find("Text").GetComponent<Text>().text = L.GetString("我再想想");
-            b_cancel.GetComponent<Button>().onClick.AddListener(() =>
+            b_cancel.onClick.AddListener(() =>
             {
                 DestroyCus(customBg);
             });
@@ -166,7 +165,7 @@ namespace MyLife
             Destroy(cus);
         }
 
-        void Doit(GameObject cus, int price, int title)
+        void Doit(GameObject cus, int price, int therapy)
         {
             // The offer dialog closes before the money check, whichever branch follows.
             Destroy(cus);
@@ -175,16 +174,16 @@ namespace MyLife
 
                 GameObject dialog = GameObject.Instantiate(GameCanvas.Instance().CustomDialogTapDestroy, GameCanvas.Instance().DialogContainer);
 
-                Transform content = dialog.transform.Find("Dialog");
-                content.Find("Header").GetComponent<Text>().text = L.GetString("医疗");
-                content.Find("Title").GetComponent<Text>().text = L.GetString("钱不够");
-                Transform title1 = content.Find("Content");
-                Text line1 = GameObject.Instantiate(GameCanvas.Instance().Text, title1);
+                Transform panel = dialog.transform.Find("Dialog");
+                panel.Find("Header").GetComponent<Text>().text = L.GetString("医疗");
+                panel.Find("Title").GetComponent<Text>().text = L.GetString("钱不够");
+                Transform content = panel.Find("Content");
+                Text line1 = GameObject.Instantiate(GameCanvas.Instance().Text, content);
 
-                line1.text = L.GetString("你所拥有的钱不足以支付本次理疗的费用") + ActionNumber(title);
+                line1.text = L.GetString("你所拥有的钱不足以支付本次理疗的费用") + ActionName(therapy);
 
-                Text cline2 = GameObject.Instantiate(GameCanvas.Instance().Text, title1);
-                cline2.text = L.GetString("费用：¥") + price;
+                Text line2 = GameObject.Instantiate(GameCanvas.Instance().Text, content);
+                line2.text = L.GetString("费用：¥") + price;
 
                 Dialog.Instance().AddLast(dialog);
             }
@@ -194,19 +193,19 @@ namespace MyLife
 
                 GameObject dialog = GameObject.Instantiate(GameCanvas.Instance().CustomDialogTapDestroy, GameCanvas.Instance().DialogContainer);
 
-                Transform content = dialog.transform.Find("Dialog");
-                content.Find("Header").GetComponent<Text>().text = L.GetString("医疗");
-                content.Find("Title").GetComponent<Text>().text = ActionNumber(title);
-                Transform title1 = content.Find("Content");
-                Text line1 = GameObject.Instantiate(GameCanvas.Instance().Text, title1);
+                Transform panel = dialog.transform.Find("Dialog");
+                panel.Find("Header").GetComponent<Text>().text = L.GetString("医疗");
+                panel.Find("Title").GetComponent<Text>().text = ActionName(therapy);
+                Transform content = panel.Find("Content");
+                Text line1 = GameObject.Instantiate(GameCanvas.Instance().Text, content);
 
-                line1.text = Utility.Text.Format(L.GetString("你去做了一下{0}"), ActionNumber(title));
+                line1.text = Utility.Text.Format(L.GetString("你去做了一下{0}"), ActionName(therapy));
 
                 // Stat gains apply only on the first session each year. Later sessions still
                 // charge the fee and write history.
                 if (UserInfo.Instance.YearData.IsFirstDoSomething("enteralter"))
                 {
-                    switch (title)
+                    switch (therapy)
                     {
                         case 0:
                             // Random.Range with int arguments excludes the upper bound.
@@ -228,8 +227,7 @@ namespace MyLife
                     // Every type gets 2–4 health on the first visit.
                     UserInfo.Instance.UpdateHealth(UnityEngine.Random.Range(2, 5));
                 }
-                var recordStr = Utility.Text.Format(L.GetString("你去做了一下{0}"), ActionNumber(title));//写入历史记录
-                HistoryRecord.Instance().Append(recordStr);
+                HistoryRecord.Instance().Append(Utility.Text.Format(L.GetString("你去做了一下{0}"), ActionName(therapy)));//写入历史记录
                 Dialog.Instance().AddLast(dialog);
                 // A paid session closes all panels, while the not-enough-money branch leaves them
                 // open.
