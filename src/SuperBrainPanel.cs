@@ -46,11 +46,11 @@ namespace MyLife
             else
             {
                 GameObject dialog = GameObject.Instantiate(GameCanvas.Instance().CustomDialogTapDestroy, GameCanvas.Instance().DialogContainer);
-                Transform content = dialog.transform.Find("Dialog");
-                content.Find("Header").GetComponent<Text>().text = L.GetString("超级大脑");
-                content.Find("Title").GetComponent<Text>().text = L.GetString("抱歉");
-                Transform title = content.Find("Content");
-                Text line1 = GameObject.Instantiate(GameCanvas.Instance().Text, title);
+                Transform panel = dialog.transform.Find("Dialog");
+                panel.Find("Header").GetComponent<Text>().text = L.GetString("超级大脑");
+                panel.Find("Title").GetComponent<Text>().text = L.GetString("抱歉");
+                Transform content = panel.Find("Content");
+                Text line1 = GameObject.Instantiate(GameCanvas.Instance().Text, content);
 
                 line1.text = L.GetString("您未通过审批，无法参与超级大脑活动");
                 Dialog.Instance().AddLast(dialog);
@@ -89,7 +89,7 @@ namespace MyLife
 
             Button b_sure = GameObject.Instantiate(GameCanvas.Instance().Option, options);
             b_sure.transform.Find("Text").GetComponent<Text>().text = L.GetString("确定");
-            b_sure.GetComponent<Button>().onClick.AddListener(() =>
+            b_sure.onClick.AddListener(() =>
             {
                 // The confirm dialog is destroyed before the fee check, so a player without enough
                 // money sees only the no-money dialog.
@@ -101,7 +101,7 @@ namespace MyLife
             Button b_cancel = GameObject.Instantiate(GameCanvas.Instance().Option, options);
             b_cancel.transform.Find("Text").GetComponent<Text>().text = L.GetString("我再想想");
 
-            b_cancel.GetComponent<Button>().onClick.AddListener(() =>
+            b_cancel.onClick.AddListener(() =>
             {
 
                 Destroy(customBg);
@@ -140,7 +140,7 @@ namespace MyLife
 
                 Button b_sure = GameObject.Instantiate(GameCanvas.Instance().Option, options);
                 b_sure.transform.Find("Text").GetComponent<Text>().text = L.GetString("确定");
-                b_sure.GetComponent<Button>().onClick.AddListener(() =>
+                b_sure.onClick.AddListener(() =>
                 {
                     Destroy(customBg);
                     ActionQuestion();
@@ -247,23 +247,21 @@ namespace MyLife
         {
             // The top prize is 2000 × 2^15 = 65,536,000. This fits in an int, but a larger
             // exponent or base could overflow.
-            int m = 2000 * (int)Math.Pow(2, 15);
-            UserInfo.Instance.AllBrainMoney = m;
+            UserInfo.Instance.AllBrainMoney = 2000 * (int)Math.Pow(2, 15);
 
             GameObject dialog = GameObject.Instantiate(GameCanvas.Instance().CustomDialogTapDestroy, GameCanvas.Instance().DialogContainer);
 
-            Transform content = dialog.transform.Find("Dialog");
-            content.Find("Header").GetComponent<Text>().text = L.GetString("超级大脑");
-            content.Find("Title").GetComponent<Text>().text = L.GetString("游戏结束");
-            Transform title = content.Find("Content");
-            Text line1 = GameObject.Instantiate(GameCanvas.Instance().Text, title);
+            Transform panel = dialog.transform.Find("Dialog");
+            panel.Find("Header").GetComponent<Text>().text = L.GetString("超级大脑");
+            panel.Find("Title").GetComponent<Text>().text = L.GetString("游戏结束");
+            Transform content = panel.Find("Content");
+            Text line1 = GameObject.Instantiate(GameCanvas.Instance().Text, content);
 
             line1.text = L.GetString("恭喜获得最高大奖¥") + Utility.Text.FormatNumber(UserInfo.Instance.AllBrainMoney);
 
             UserInfo.Instance.UpdateMoney(UserInfo.Instance.AllBrainMoney);
 
-            var recordStr = L.GetString("参加超级大脑活动，获得了最高大奖¥") + Utility.Text.FormatNumber(UserInfo.Instance.AllBrainMoney);//写入历史记录
-            HistoryRecord.Instance().Append(recordStr);
+            HistoryRecord.Instance().Append(L.GetString("参加超级大脑活动，获得了最高大奖¥") + Utility.Text.FormatNumber(UserInfo.Instance.AllBrainMoney));//写入历史记录
 
             Dialog.Instance().AddLast(dialog);
             // Resetting the count and hiding the activities panel ends the run. GiveUpAnswer and
@@ -275,8 +273,7 @@ namespace MyLife
         {
             // The prize doubles with each right answer past four. At RightNumber 5 it is 2000 × 2
             // = 4,000, and at 14 it is 2000 × 1024 = 2,048,000.
-            int m = 2000 * (int)Math.Pow(2, UserInfo.Instance.RightNumber - 4);
-            UserInfo.Instance.AllBrainMoney = m;
+            UserInfo.Instance.AllBrainMoney = 2000 * (int)Math.Pow(2, UserInfo.Instance.RightNumber - 4);
 
             GameObject customBg = GameObject.Instantiate<GameObject>(GameCanvas.Instance().CustomDialog, GameCanvas.Instance().DialogContainer);
 
@@ -302,7 +299,7 @@ namespace MyLife
 
             Button b_sure = GameObject.Instantiate(GameCanvas.Instance().Option, options);
             b_sure.transform.Find("Text").GetComponent<Text>().text = L.GetString("继续");
-            b_sure.GetComponent<Button>().onClick.AddListener(() =>
+            b_sure.onClick.AddListener(() =>
             {
                 Destroy(customBg);
                 ActionQuestion();
@@ -312,7 +309,7 @@ namespace MyLife
             Button b_cancel = GameObject.Instantiate(GameCanvas.Instance().Option, options);
             b_cancel.transform.Find("Text").GetComponent<Text>().text = L.GetString("还是算了吧");
 
-            b_cancel.GetComponent<Button>().onClick.AddListener(() =>
+            b_cancel.onClick.AddListener(() =>
             {
 
                 Destroy(customBg);
@@ -328,19 +325,18 @@ namespace MyLife
         {
             GameObject dialog = GameObject.Instantiate(GameCanvas.Instance().CustomDialogTapDestroy, GameCanvas.Instance().DialogContainer);
 
-            Transform content = dialog.transform.Find("Dialog");
-            content.Find("Header").GetComponent<Text>().text = L.GetString("超级大脑");
-            content.Find("Title").GetComponent<Text>().text = L.GetString("游戏结束");
-            Transform title = content.Find("Content");
-            Text line1 = GameObject.Instantiate(GameCanvas.Instance().Text, title);
+            Transform panel = dialog.transform.Find("Dialog");
+            panel.Find("Header").GetComponent<Text>().text = L.GetString("超级大脑");
+            panel.Find("Title").GetComponent<Text>().text = L.GetString("游戏结束");
+            Transform content = panel.Find("Content");
+            Text line1 = GameObject.Instantiate(GameCanvas.Instance().Text, content);
 
             line1.text = L.GetString("恭喜获得¥") + Utility.Text.FormatNumber(UserInfo.Instance.AllBrainMoney);
 
             // Pays out the stored prize. AllBrainMoney is not cleared afterwards, so it keeps the
             // last computed amount.
             UserInfo.Instance.UpdateMoney(UserInfo.Instance.AllBrainMoney);
-            var recordStr = L.GetString("参加超级大脑活动，获得了¥") + Utility.Text.FormatNumber(UserInfo.Instance.AllBrainMoney);//写入历史记录
-            HistoryRecord.Instance().Append(recordStr);
+            HistoryRecord.Instance().Append(L.GetString("参加超级大脑活动，获得了¥") + Utility.Text.FormatNumber(UserInfo.Instance.AllBrainMoney));//写入历史记录
             Dialog.Instance().AddLast(dialog);
             UserInfo.Instance.RightNumber = 0;
             ActivitiesPanel.SetActive(false);
@@ -353,15 +349,14 @@ namespace MyLife
         {
             GameObject dialog = GameObject.Instantiate(GameCanvas.Instance().CustomDialogTapDestroy, GameCanvas.Instance().DialogContainer);
 
-            Transform content = dialog.transform.Find("Dialog");
-            content.Find("Header").GetComponent<Text>().text = L.GetString("超级大脑");
-            content.Find("Title").GetComponent<Text>().text = L.GetString("可惜");
-            Transform title = content.Find("Content");
-            Text line1 = GameObject.Instantiate(GameCanvas.Instance().Text, title);
+            Transform panel = dialog.transform.Find("Dialog");
+            panel.Find("Header").GetComponent<Text>().text = L.GetString("超级大脑");
+            panel.Find("Title").GetComponent<Text>().text = L.GetString("可惜");
+            Transform content = panel.Find("Content");
+            Text line1 = GameObject.Instantiate(GameCanvas.Instance().Text, content);
 
             line1.text = L.GetString("回答错误，无法获得奖金");
-            var recordStr = L.GetString("答题失败了，没有获得奖金");//写入历史记录
-            HistoryRecord.Instance().Append(recordStr);
+            HistoryRecord.Instance().Append(L.GetString("答题失败了，没有获得奖金"));//写入历史记录
             UserInfo.Instance.RightNumber = 0;
             Dialog.Instance().AddLast(dialog);
             ActivitiesPanel.SetActive(false);
