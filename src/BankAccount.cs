@@ -28,15 +28,15 @@ namespace MyLife
         {
             long income = Singleton<UserInfo>.Instance.Incomes.Values.Sum(v => (long)v);
             bool result = income * LoanYears >= amount;
-            string money = Utility.Text.FormatNumber("¥{0}", (long?)amount);
-            string yearly = Utility.Text.FormatNumber("¥{0}", (long?)income);
+            string money = Utility.Text.FormatNumber("¥{0}", amount);
+            string yearly = Utility.Text.FormatNumber("¥{0}", income);
             if (result)
             {
                 BankLoan loan = AddLoan(name, amount);
                 MonoSingleton<Dialog>.Instance().ShowLoanResultDialog(Localization.L.GetString("贷款成功"),
                     Utility.Text.Format(Localization.L.GetString("银行批准了{0}的贷款，共{1}"), name, money),
                     Utility.Text.Format(Localization.L.GetString("你的年收入为{0}，之后{1}年每年还款{2}"), yearly,
-                        LoanYears, Utility.Text.FormatNumber("¥{0}", (long?)loan.Installment)));
+                        LoanYears, Utility.Text.FormatNumber("¥{0}", loan.Installment)));
             }
             else
             {

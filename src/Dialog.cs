@@ -83,10 +83,10 @@ namespace MyLife
             // LinkedList.Find compares with Equals and returns the first match, or null when the
             // value is absent.
             var currentNode = List.Find(node);
-            var exsitNode = List.Find(newNode);
-            if (exsitNode!=null)
+            var existNode = List.Find(newNode);
+            if (existNode!=null)
             {
-                List.Remove(exsitNode);
+                List.Remove(existNode);
                 if (currentNode!=null)
                 {
                     List.AddAfter(currentNode, newNode);
@@ -291,7 +291,7 @@ namespace MyLife
                             if (mother ==null || mother.LifeStatus == LifeStatus.Death)
                             {
                                 // A missing parent record counts as dead and leaves nothing.
-                                int? sum = (father?.Money ?? 0) + (mother?.Money ?? 0); //统计金额
+                                int sum = (father?.Money ?? 0) + (mother?.Money ?? 0); //统计金额
                                 // Reached only while the estate is not yet paid; the combined money
                                 // is added to the player, shown in a queued result popup and
                                 // written to the history record, and is then gone, so the second
@@ -299,10 +299,10 @@ namespace MyLife
                                 if (sum > 0)
                                 {
                                     ShowResultDialog(Localization.L.GetString("继承遗产"),
-                                        Utility.Text.Format(Localization.L.GetString("你继承了你{0}的一笔遗产，共计{1}元"),person.Appellation, Utility.Text.FormatNumber((long?)sum.Value)),
+                                        Utility.Text.Format(Localization.L.GetString("你继承了你{0}的一笔遗产，共计{1}元"),person.Appellation, Utility.Text.FormatNumber(sum)),
                                         Display.AddLast);
-                                    MonoSingleton<HistoryRecord>.Instance().Append(Utility.Text.Format(Localization.L.GetString("我继承了我{0}的一笔遗产，共计{1}元"),person.Appellation, Utility.Text.FormatNumber((long?)sum.Value)));
-                                    Singleton<UserInfo>.Instance.UpdateMoney(sum.Value); //加钱
+                                    MonoSingleton<HistoryRecord>.Instance().Append(Utility.Text.Format(Localization.L.GetString("我继承了我{0}的一笔遗产，共计{1}元"),person.Appellation, Utility.Text.FormatNumber(sum)));
+                                    Singleton<UserInfo>.Instance.UpdateMoney(sum); //加钱
                                     if (father != null)
                                     {
                                         father.Money = 0;
@@ -329,9 +329,9 @@ namespace MyLife
                         if (lover.Appellation=="妻子"||lover.Appellation=="丈夫")
                         {
                             ShowResultDialog(Localization.L.GetString("继承遗产"),
-                                Utility.Text.Format(Localization.L.GetString("你继承了你{0}的一笔遗产，共计{1}元"),person.Appellation, Utility.Text.FormatNumber((long?)lover.Money)),
+                                Utility.Text.Format(Localization.L.GetString("你继承了你{0}的一笔遗产，共计{1}元"),person.Appellation, Utility.Text.FormatNumber(lover.Money)),
                                 Display.AddLast);
-                            MonoSingleton<HistoryRecord>.Instance().Append(Utility.Text.Format(Localization.L.GetString("我继承了我{0}的一笔遗产，共计{1}元"),person.Appellation, Utility.Text.FormatNumber((long?)lover.Money)));
+                            MonoSingleton<HistoryRecord>.Instance().Append(Utility.Text.Format(Localization.L.GetString("我继承了我{0}的一笔遗产，共计{1}元"),person.Appellation, Utility.Text.FormatNumber(lover.Money)));
                             Singleton<UserInfo>.Instance.UpdateMoney(lover.Money); //加钱
                         }
                     }
@@ -598,23 +598,23 @@ namespace MyLife
         public TombInfo GenerateTombInfo(Person person, string reason)
         {
             string job=string.Empty;
-            string cancer=string.Empty;
+            string career=string.Empty;
             
             // Job takes precedence over a military rank when both are set.
             if (!Singleton<UserInfo>.Instance.Me.Job.HasValue&&!Singleton<UserInfo>.Instance.Me.MilitaryRank.HasValue) //如果从未工作过
             {
                 job = "并未参与工作";
-                cancer =Localization.L.GetString("无");
+                career =Localization.L.GetString("无");
             }
             else if (Singleton<UserInfo>.Instance.Me.Job.HasValue) //工作过
             {
                 job= Utility.Text.Format(Localization.L.GetString("在{0}岗位上工作了"),Singleton<UserInfo>.Instance.Me.Company+Singleton<Database>.Instance.GetDatabase<CompanyDatabase>()?.GetJob(Singleton<UserInfo>.Instance.Me.Job).Name);
-                cancer =Singleton<Database>.Instance.GetDatabase<CompanyDatabase>()?.GetJob(Singleton<UserInfo>.Instance.Me.Job).Name;
+                career =Singleton<Database>.Instance.GetDatabase<CompanyDatabase>()?.GetJob(Singleton<UserInfo>.Instance.Me.Job).Name;
             }
             else if (Singleton<UserInfo>.Instance.Me.MilitaryRank.HasValue)
             {
                 job=Utility.Text.Format(Localization.L.GetString("在{0}岗位上工作了"),Singleton<Database>.Instance.GetDatabase<MilitaryDatabase>().GetMilitary(Singleton<UserInfo>.Instance.Me.Military).Name+Singleton<Database>.Instance.GetDatabase<MilitaryDatabase>().GetMilitary(Singleton<UserInfo>.Instance.Me.Military).GetMilitaryRank(Singleton<UserInfo>.Instance.Me.MilitaryRank).Name);
-                cancer = Singleton<Database>.Instance.GetDatabase<MilitaryDatabase>().GetMilitary(Singleton<UserInfo>.Instance.Me.Military).GetMilitaryRank(Singleton<UserInfo>.Instance.Me.MilitaryRank).Name;
+                career = Singleton<Database>.Instance.GetDatabase<MilitaryDatabase>().GetMilitary(Singleton<UserInfo>.Instance.Me.Military).GetMilitaryRank(Singleton<UserInfo>.Instance.Me.MilitaryRank).Name;
             }
 
             TombInfo info = new TombInfo()
@@ -628,7 +628,7 @@ namespace MyLife
                     DateTime.Now.Day),
                 Worth =Singleton<UserInfo>.Instance.Money,
                 Residence = Singleton<UserInfo>.Instance.Me.Country + " " + Singleton<UserInfo>.Instance.Me.City,
-                Cancer=cancer,
+                Cancer=career,
             };
             
             string education = string.Empty;
@@ -709,11 +709,11 @@ namespace MyLife
             }
             info.Evaliate = Utility.Text.Format(Localization.L.GetString("{0}是一个{1}的{2}，{3}在{4}{5}，{6}{7}{8}，{9}的朋友们认为{10}"),
                 Singleton<UserInfo>.Instance.Me.Name,
-                life, (int)Singleton<UserInfo>.Instance.Me.Gender == 0 ? Localization.L.GetString("男士") : "女士",
-                (int)Singleton<UserInfo>.Instance.Me.Gender == 0 ? Localization.L.GetString("他") : Localization.L.GetString("她"), education,
+                life, Singleton<UserInfo>.Instance.Me.Gender == Gender.Male ? Localization.L.GetString("男士") : "女士",
+                Singleton<UserInfo>.Instance.Me.Gender == Gender.Male ? Localization.L.GetString("他") : Localization.L.GetString("她"), education,
                 major, job,
                 Singleton<UserInfo>.Instance.Me.JobTime>0?Utility.Text.Format(Localization.L.GetString("{0}年"), Singleton<UserInfo>.Instance.Me.JobTime):string.Empty, Singleton<UserInfo>.Instance.Me.Name,
-                (int)Singleton<UserInfo>.Instance.Me.Gender == 0 ? Localization.L.GetString("他") : Localization.L.GetString("她"), tombstone);
+                Singleton<UserInfo>.Instance.Me.Gender == Gender.Male ? Localization.L.GetString("他") : Localization.L.GetString("她"), tombstone);
 
             info.Sweeters = Singleton<UserInfo>.Instance.Sweeters;
             info.HookTime = Singleton<UserInfo>.Instance.HookTimes;
@@ -841,7 +841,7 @@ namespace MyLife
                 child.Gender==Gender.Female?Localization.L.GetString("她"):Localization.L.GetString("他"),
                 university.Name,
                 major,
-                Utility.Text.FormatNumber("¥{0}",(long?)(university.AnnualTuition*university.Years)));
+                Utility.Text.FormatNumber("¥{0}",university.AnnualTuition*university.Years));
             Transform optionContainer = dialog.Find("OptionContainer");
 
             Button confirmButton = GameObject.Instantiate(MonoSingleton<GameCanvas>.Instance().Option,optionContainer);
