@@ -54,16 +54,14 @@ namespace MyLife
             CompanyDatabase companyDatabase = Singleton<Database>.Instance.GetDatabase<CompanyDatabase>();
             if (companyDatabase != null)
             {
-                // The extra ToArray leaves the company order unchanged; the rows are sorted by
-                // salary afterwards.
-                var companys = companyDatabase.Companys.ToArray();
-                Company[] sortedCompanys = companys.ToArray();
+                // The rows are sorted by salary afterwards.
+                Company[] companys = companyDatabase.Companys.ToArray();
                 m_JobInstances.Clear();
 
                 int itemCount = 0;
-                for (int cIndex = 0; cIndex < sortedCompanys.Length; cIndex++)
+                for (int cIndex = 0; cIndex < companys.Length; cIndex++)
                 {
-                    var company = sortedCompanys[cIndex];
+                    var company = companys[cIndex];
                     // A company with no jobs has nothing to index in Jobs, so it adds no rows.
                     if (company.Jobs.Count == 0) continue;
                     for (int i = 0; i < company.CompanysName.Count; i++)
@@ -112,24 +110,24 @@ namespace MyLife
                                     continue;
                                 }
 
-                                Transform Item = m_ScrollRect.content.Find(itemCount.ToString());
-                                if (Item == null)
+                                Transform majorItem = m_ScrollRect.content.Find(itemCount.ToString());
+                                if (majorItem == null)
                                 {
-                                    Item = Instantiate(m_JobPrefab, m_ScrollRect.content).transform;
-                                    Item.name = itemCount.ToString();
+                                    majorItem = Instantiate(m_JobPrefab, m_ScrollRect.content).transform;
+                                    majorItem.name = itemCount.ToString();
                                 }
 
                                 // Adding jIndex to the seed gives each major-matched job its own
                                 // draw within the same company name.
-                                int Salary = (int)((j.Salary.y - j.Salary.x) * GetValue(itemCount + cIndex + i + jIndex)) +
+                                int majorSalary = (int)((j.Salary.y - j.Salary.x) * GetValue(itemCount + cIndex + i + jIndex)) +
                                              j.Salary.x;
 
-                                Item.Find("Icon").GetComponent<Image>().sprite = j.Icon;
-                                Item.Find("Name").GetComponent<Text>().text = Format("{0}({1})", j.Name, companyName);
-                                Item.Find("Salary").GetComponent<Text>().text = FormatNumber("年薪：¥{0}", Salary);
-                                Item.GetComponent<Button>().onClick.RemoveAllListeners();
-                                Item.GetComponent<Button>().onClick.AddListener(() => { ShowDialog(j, companyName, Salary); });
-                                m_JobInstances.Add(new JobInstance(Salary, Item));
+                                majorItem.Find("Icon").GetComponent<Image>().sprite = j.Icon;
+                                majorItem.Find("Name").GetComponent<Text>().text = Format("{0}({1})", j.Name, companyName);
+                                majorItem.Find("Salary").GetComponent<Text>().text = FormatNumber("年薪：¥{0}", majorSalary);
+                                majorItem.GetComponent<Button>().onClick.RemoveAllListeners();
+                                majorItem.GetComponent<Button>().onClick.AddListener(() => { ShowDialog(j, companyName, majorSalary); });
+                                m_JobInstances.Add(new JobInstance(majorSalary, majorItem));
                                 itemCount++;
                             }
                         }

@@ -183,22 +183,22 @@ namespace MyLife
                 {
                     // Tomb file names are expected as name&age&time.json; any name not splitting
                     // into exactly three parts is skipped.
-                    string[] n = tombFileInfo.Name.Split('&');
-                    if (n.Length != 3)
+                    string[] parts = tombFileInfo.Name.Split('&');
+                    if (parts.Length != 3)
                     {
                         continue;
                     }
-                    GameObject i = Instantiate(m_ItemPrefab.gameObject, m_ScrollRect.content);
-                    i.transform.Find("Name").GetComponent<Text>().text = n[0];
-                    i.transform.Find("Age").GetComponent<Text>().text = n[1] + Localization.L.GetString("岁");
-                    i.transform.Find("Time").GetComponent<Text>().text = n[2].Replace(".json", string.Empty);
-                    i.GetComponent<Button>().onClick.AddListener(() =>
+                    GameObject item = Instantiate(m_ItemPrefab.gameObject, m_ScrollRect.content);
+                    item.transform.Find("Name").GetComponent<Text>().text = parts[0];
+                    item.transform.Find("Age").GetComponent<Text>().text = parts[1] + Localization.L.GetString("岁");
+                    item.transform.Find("Time").GetComponent<Text>().text = parts[2].Replace(".json", string.Empty);
+                    item.GetComponent<Button>().onClick.AddListener(() =>
                     {
                         // The closure captures the loop variable, which C# foreach gives a fresh
                         // copy per iteration, so each button opens its own tomb.
                         ShowTombPanel(tombFileInfo.Name);
                     });
-                    i.SetActive(true);
+                    item.SetActive(true);
                 }
             }
         }
@@ -207,10 +207,10 @@ namespace MyLife
         {
             // The loaded object is cast with as, so a file that is not a TombInfo is ignored
             // rather than shown.
-            TombInfo e = LocalSave.LoadTombInfo(fileName) as TombInfo;
-            if (e != null)
+            TombInfo tombInfo = LocalSave.LoadTombInfo(fileName) as TombInfo;
+            if (tombInfo != null)
             {
-                GameCanvas.Instance().DeathPanel.ShowDiedPanel(e, true);
+                GameCanvas.Instance().DeathPanel.ShowDiedPanel(tombInfo, true);
             }
         }
     }

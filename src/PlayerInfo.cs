@@ -42,17 +42,17 @@ namespace MyLife
 
         private Text m_ProfilePanelName;
 
-        private Image m_HaIImage;
+        private Image m_HappinessImage;
 
-        private Image m_HeIImage;
+        private Image m_HealthImage;
 
-        private Image m_IqIImage;
+        private Image m_IqImage;
 
-        private Image m_LoIImage;
+        private Image m_LooksImage;
 
-        private Image m_EqIImage;
+        private Image m_EqImage;
 
-        private Image m_MoIImage;
+        private Image m_MoralImage;
 
         private Image m_Avatar;
 
@@ -75,12 +75,12 @@ namespace MyLife
             m_Avatar = transform.Find("Avatar").GetComponent<Image>();
 
             ProfilePanel = GameCanvas.Instance().ProfilePanel;
-            m_HaIImage = ProfilePanel.Find("Dialog/Happiness/Frame/Image").GetComponent<Image>();
-            m_HeIImage = ProfilePanel.Find("Dialog/Health/Frame/Image").GetComponent<Image>();
-            m_IqIImage = ProfilePanel.Find("Dialog/IQ/Frame/Image").GetComponent<Image>();
-            m_LoIImage = ProfilePanel.Find("Dialog/Looks/Frame/Image").GetComponent<Image>();
-            m_EqIImage = ProfilePanel.Find("Dialog/EQ/Frame/Image").GetComponent<Image>();
-            m_MoIImage = ProfilePanel.Find("Dialog/Moral/Frame/Image").GetComponent<Image>();
+            m_HappinessImage = ProfilePanel.Find("Dialog/Happiness/Frame/Image").GetComponent<Image>();
+            m_HealthImage = ProfilePanel.Find("Dialog/Health/Frame/Image").GetComponent<Image>();
+            m_IqImage = ProfilePanel.Find("Dialog/IQ/Frame/Image").GetComponent<Image>();
+            m_LooksImage = ProfilePanel.Find("Dialog/Looks/Frame/Image").GetComponent<Image>();
+            m_EqImage = ProfilePanel.Find("Dialog/EQ/Frame/Image").GetComponent<Image>();
+            m_MoralImage = ProfilePanel.Find("Dialog/Moral/Frame/Image").GetComponent<Image>();
 
             m_Gender = ProfilePanel.Find("Dialog/Content/Gender").GetComponent<Text>();
             AgeI = ProfilePanel.Find("Dialog/Content/Age").GetComponent<Text>();
@@ -168,20 +168,20 @@ namespace MyLife
         /// </summary>
         public void UpdateHappinessUI()
         {
-            m_HaIImage.GetComponent<Image>().fillAmount = UserInfo.Instance.Me.Happiness / 100f;
+            m_HappinessImage.fillAmount = UserInfo.Instance.Me.Happiness / 100f;
             // The range check comes first, so the "< 11" branch only catches values of 10 or less,
             // including negatives.
             if (UserInfo.Instance.Me.Happiness>10&&UserInfo.Instance.Me.Happiness<31)
             {
-                m_HaIImage.GetComponent<Image>().color= new Color32(253, 127, 4, 255);
+                m_HappinessImage.color= new Color32(253, 127, 4, 255);
             }
             else if (UserInfo.Instance.Me.Happiness < 11)
             {
-                m_HaIImage.GetComponent<Image>().color = new Color32(180, 29, 0, 255);
+                m_HappinessImage.color = new Color32(180, 29, 0, 255);
             }
             else
             {
-                m_HaIImage.GetComponent<Image>().color = new Color32(17, 180, 219, 255);
+                m_HappinessImage.color = new Color32(17, 180, 219, 255);
             }
         }
 
@@ -190,18 +190,18 @@ namespace MyLife
         /// </summary>
         public void UpdateHealthUI()
         {
-            m_HeIImage.GetComponent<Image>().fillAmount = UserInfo.Instance.Me.Health / 100f;
+            m_HealthImage.fillAmount = UserInfo.Instance.Me.Health / 100f;
             if (UserInfo.Instance.Me.Health > 10 && UserInfo.Instance.Me.Health < 31)
             {
-                m_HeIImage.GetComponent<Image>().color = new Color32(253, 127, 4, 255);
+                m_HealthImage.color = new Color32(253, 127, 4, 255);
             }
             else if (UserInfo.Instance.Me.Health < 11)
             {
-                m_HeIImage.GetComponent<Image>().color = new Color32(180, 29, 0, 255);
+                m_HealthImage.color = new Color32(180, 29, 0, 255);
             }
             else
             {
-                m_HeIImage.GetComponent<Image>().color = new Color32(7, 140, 228, 255);
+                m_HealthImage.color = new Color32(7, 140, 228, 255);
             }
         }
 
@@ -210,18 +210,18 @@ namespace MyLife
         /// </summary>
         public void UpdateIQUI()
         {
-            m_IqIImage.GetComponent<Image>().fillAmount = UserInfo.Instance.Me.Iq / 100f;
+            m_IqImage.fillAmount = UserInfo.Instance.Me.Iq / 100f;
             if (UserInfo.Instance.Me.Iq > 10 && UserInfo.Instance.Me.Iq < 31)
             {
-                m_IqIImage.GetComponent<Image>().color = new Color32(253, 127, 4, 255);
+                m_IqImage.color = new Color32(253, 127, 4, 255);
             }
             else if (UserInfo.Instance.Me.Iq < 11)
             {
-                m_IqIImage.GetComponent<Image>().color = new Color32(180, 29, 0, 255);
+                m_IqImage.color = new Color32(180, 29, 0, 255);
             }
             else
             {
-                m_IqIImage.GetComponent<Image>().color = new Color32(255, 183, 0, 255);
+                m_IqImage.color = new Color32(255, 183, 0, 255);
             }
         }
 
@@ -230,18 +230,18 @@ namespace MyLife
         /// </summary>
         public void UpdateLooksUI()
         {
-            m_LoIImage.GetComponent<Image>().fillAmount = UserInfo.Instance.Me.Looks / 100f;
+            m_LooksImage.fillAmount = UserInfo.Instance.Me.Looks / 100f;
             if (UserInfo.Instance.Me.Looks > 10 && UserInfo.Instance.Me.Looks < 31)
             {
-                m_LoIImage.GetComponent<Image>().color = new Color32(253, 127, 4, 255);
+                m_LooksImage.color = new Color32(253, 127, 4, 255);
             }
             else if (UserInfo.Instance.Me.Looks < 11)
             {
-                m_LoIImage.GetComponent<Image>().color = new Color32(180, 29, 0, 255);
+                m_LooksImage.color = new Color32(180, 29, 0, 255);
             }
             else
             {
-                m_LoIImage.GetComponent<Image>().color = new Color32(3, 189, 91, 255);
+                m_LooksImage.color = new Color32(3, 189, 91, 255);
             }
         }
 
@@ -250,18 +250,18 @@ namespace MyLife
         /// </summary>
         public void UpdateEQUI()
         {
-            m_EqIImage.GetComponent<Image>().fillAmount = UserInfo.Instance.Me.Eq / 100f;
+            m_EqImage.fillAmount = UserInfo.Instance.Me.Eq / 100f;
             if (UserInfo.Instance.Me.Eq > 10 && UserInfo.Instance.Me.Eq < 31)
             {
-                m_EqIImage.GetComponent<Image>().color = new Color32(253, 127, 4, 255);
+                m_EqImage.color = new Color32(253, 127, 4, 255);
             }
             else if (UserInfo.Instance.Me.Eq < 11)
             {
-                m_EqIImage.GetComponent<Image>().color = new Color32(180, 29, 0, 255);
+                m_EqImage.color = new Color32(180, 29, 0, 255);
             }
             else
             {
-                m_EqIImage.GetComponent<Image>().color = new Color32(255, 132, 0, 255);
+                m_EqImage.color = new Color32(255, 132, 0, 255);
             }
         }
 
@@ -270,18 +270,18 @@ namespace MyLife
         /// </summary>
         public void UpdateMoralUI()
         {
-            m_MoIImage.GetComponent<Image>().fillAmount = UserInfo.Instance.Me.Moral / 100f;
+            m_MoralImage.fillAmount = UserInfo.Instance.Me.Moral / 100f;
             if (UserInfo.Instance.Me.Moral > 10 && UserInfo.Instance.Me.Moral < 31)
             {
-                m_MoIImage.GetComponent<Image>().color = new Color32(253, 127, 4, 255);
+                m_MoralImage.color = new Color32(253, 127, 4, 255);
             }
             else if (UserInfo.Instance.Me.Moral < 11)
             {
-                m_MoIImage.GetComponent<Image>().color = new Color32(180, 29, 0, 255);
+                m_MoralImage.color = new Color32(180, 29, 0, 255);
             }
             else
             {
-                m_MoIImage.GetComponent<Image>().color = new Color32(253, 127, 4, 255);
+                m_MoralImage.color = new Color32(253, 127, 4, 255);
             }
         }
 
@@ -427,8 +427,7 @@ namespace MyLife
                         // switches the branch.
                         UserInfo.Instance.PregnancyProbabilityBeforeLigation = UserInfo.Instance.Me.PregnancyProbability;
                         UserInfo.Instance.Me.PregnancyProbability = 0;
-                        string historyRecord = L.GetString("结扎手术进行的很成功");
-                        HistoryRecord.Instance().Append(historyRecord);
+                        HistoryRecord.Instance().Append(L.GetString("结扎手术进行的很成功"));
                         UserInfo.Instance.isActionLigation = true;
                     }
                     // Every path closes the dialog, whether paid or refused for lack of money.
@@ -485,8 +484,7 @@ namespace MyLife
                         // Restores the value saved at sterilization. Any change to
                         // PregnancyProbability made in between is overwritten.
                         UserInfo.Instance.Me.PregnancyProbability = UserInfo.Instance.PregnancyProbabilityBeforeLigation;
-                        string historyRecord = L.GetString("解除结扎手术进行的很成功");
-                        HistoryRecord.Instance().Append(historyRecord);
+                        HistoryRecord.Instance().Append(L.GetString("解除结扎手术进行的很成功"));
                     }
                     Destroy(customBg);
                 });

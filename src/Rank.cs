@@ -73,15 +73,15 @@ namespace MyLife
             // Instantiate.
             for (int i = 0; i < WorthContent.transform.childCount; i++)
             {
-                GameObject aa = WorthContent.transform.GetChild(i).gameObject;
-                if (aa.name.Contains("Clone"))
+                GameObject row = WorthContent.transform.GetChild(i).gameObject;
+                if (row.name.Contains("Clone"))
                 {
-                    Destroy(aa);
+                    Destroy(row);
                 }
                 else
                 {
 
-                    aa.SetActive(false);
+                    row.SetActive(false);
                 }
 
             }
@@ -173,15 +173,15 @@ namespace MyLife
         {
             for (int i = 0; i < AgeContent.transform.childCount; i++)
             {
-                GameObject aa = AgeContent.transform.GetChild(i).gameObject;
-                if (aa.name.Contains("Clone"))
+                GameObject row = AgeContent.transform.GetChild(i).gameObject;
+                if (row.name.Contains("Clone"))
                 {
-                    Destroy(aa);
+                    Destroy(row);
                 }
                 else
                 {
 
-                    aa.SetActive(false);
+                    row.SetActive(false);
                 }
 
             }
@@ -260,15 +260,15 @@ namespace MyLife
         {
             for (int i = 0; i < SweetersContent.transform.childCount; i++)
             {
-                GameObject aa = SweetersContent.transform.GetChild(i).gameObject;
-                if (aa.name.Contains("Clone"))
+                GameObject row = SweetersContent.transform.GetChild(i).gameObject;
+                if (row.name.Contains("Clone"))
                 {
-                    Destroy(aa);
+                    Destroy(row);
                 }
                 else
                 {
 
-                    aa.SetActive(false);
+                    row.SetActive(false);
                 }
 
             }
@@ -346,15 +346,15 @@ namespace MyLife
         {
             for (int i = 0; i < HookTimeContent.transform.childCount; i++)
             {
-                GameObject aa = HookTimeContent.transform.GetChild(i).gameObject;
-                if (aa.name.Contains("Clone"))
+                GameObject row = HookTimeContent.transform.GetChild(i).gameObject;
+                if (row.name.Contains("Clone"))
                 {
-                    Destroy(aa);
+                    Destroy(row);
                 }
                 else
                 {
 
-                    aa.SetActive(false);
+                    row.SetActive(false);
                 }
 
             }
