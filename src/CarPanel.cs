@@ -105,7 +105,7 @@ namespace MyLife
             
             Button sellButton = Instantiate(MonoSingleton<GameCanvas>.Instance().Option, container);
             sellButton.transform.Find("Text").GetComponent<Text>().text = L.GetString("出售");
-            sellButton.GetComponent<Button>().onClick.AddListener(() =>
+            sellButton.onClick.AddListener(() =>
             {
                 // The dialog is destroyed before selling, so the list refresh inside SellCar runs
                 // with no stale dialog left open.
@@ -115,7 +115,7 @@ namespace MyLife
             
             Button closeButton = Instantiate(MonoSingleton<GameCanvas>.Instance().Option, container);
             closeButton.transform.Find("Text").GetComponent<Text>().text = L.GetString("我再想想");
-            closeButton.GetComponent<Button>().onClick.AddListener(() =>
+            closeButton.onClick.AddListener(() =>
             {
                 Destroy(customBg);
             });

@@ -38,7 +38,7 @@ namespace MyLife
 
             // Hides the activities panel and removes the dialog before the death runs, so the
             // screens that follow death are not shown under them.
-            button1.GetComponent<Button>().onClick.AddListener(() =>
+            button1.onClick.AddListener(() =>
             {
                 MonoSingleton<GameCanvas>.Instance().Activities.HidePanel();
                 Destroy(customBg);
@@ -46,7 +46,7 @@ namespace MyLife
             });
 
             // Cancelling only removes the dialog and leaves the life as it was.
-            button2.GetComponent<Button>().onClick.AddListener(() =>
+            button2.onClick.AddListener(() =>
             {
                 Destroy(customBg);
             });

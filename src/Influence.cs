@@ -129,19 +129,18 @@ namespace MyLife
         }
 
         [Description("影响与双亲关系")]
-        public static void InfluenceParentRelationship(int value1, int value2)
+        public static void InfluenceParentRelationship(int motherValue, int fatherValue)
         {
-            // value2 goes to the father and value1 to the mother.
             var person = Singleton<PersonCollection>.Instance.FindPerson(Singleton<UserInfo>.Instance.Me.Father);
             if (person != null)
             {
-                person.Relationship += value2;
+                person.Relationship += fatherValue;
             }
 
             person = Singleton<PersonCollection>.Instance.FindPerson(Singleton<UserInfo>.Instance.Me.Mother);
             if (person != null)
             {
-                person.Relationship += value1;
+                person.Relationship += motherValue;
             }
         }
 

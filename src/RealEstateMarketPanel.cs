@@ -72,12 +72,12 @@ namespace MyLife
 
             Button loanButton = Instantiate(MonoSingleton<GameCanvas>.Instance().Option, container);
             loanButton.transform.Find("Text").GetComponent<Text>().text = L.GetString("申请贷款");
-            Button coinButton = Instantiate(MonoSingleton<GameCanvas>.Instance().Option, container);
-            coinButton.transform.Find("Text").GetComponent<Text>().text = L.GetString("现金支付");
+            Button cashButton = Instantiate(MonoSingleton<GameCanvas>.Instance().Option, container);
+            cashButton.transform.Find("Text").GetComponent<Text>().text = L.GetString("现金支付");
             Button closeButton = Instantiate(MonoSingleton<GameCanvas>.Instance().Option, container);
             closeButton.transform.Find("Text").GetComponent<Text>().text = L.GetString("我再想想");
 
-            loanButton.GetComponent<Button>().onClick.AddListener(() =>
+            loanButton.onClick.AddListener(() =>
             {
                 Destroy(customBg);
                 // BuyRealEstateResult is passed as the callback with the estate as user data, so
@@ -85,7 +85,7 @@ namespace MyLife
                 Singleton<UserInfo>.Instance.Me.BankAccount.Loan(realEstate.Name, realEstate.PriceRange.x, Singleton<UserInfo>.Instance.Me,
                     BuyRealEstateResult, realEstate);
             });
-            coinButton.GetComponent<Button>().onClick.AddListener(() =>
+            cashButton.onClick.AddListener(() =>
             {
                 Destroy(customBg);
                 //钱够才能买房
@@ -102,7 +102,7 @@ namespace MyLife
                 }
                 
             });
-            closeButton.GetComponent<Button>().onClick.AddListener(() =>
+            closeButton.onClick.AddListener(() =>
             {
                 Destroy(customBg);
             });
@@ -132,8 +132,7 @@ namespace MyLife
 
                 Text text = Instantiate(MonoSingleton<GameCanvas>.Instance().Text, content);
                 text.text = Utility.Text.Format(L.GetString("喜获新房{0}"), realEstate.Name);
-                var record = Utility.Text.Format(L.GetString("我买了一套{0}"), realEstate.Name);
-                MonoSingleton<HistoryRecord>.Instance().Append(record);
+                MonoSingleton<HistoryRecord>.Instance().Append(Utility.Text.Format(L.GetString("我买了一套{0}"), realEstate.Name));
                 MonoSingleton<Dialog>.Instance().AddLast(customBg, AnimType.Scale);
                 
                 // Refreshes the owned-homes panel directly, because its OnEnable only refreshes

@@ -97,9 +97,9 @@ namespace MyLife
 
             Transform container = dialog.Find("OptionContainer");
 
-            Button postButton = Instantiate(MonoSingleton<GameCanvas>.Instance().Option, container);
-            postButton.transform.Find("Text").GetComponent<Text>().text = L.GetString("出售");
-            postButton.GetComponent<Button>().onClick.AddListener(() =>
+            Button sellButton = Instantiate(MonoSingleton<GameCanvas>.Instance().Option, container);
+            sellButton.transform.Find("Text").GetComponent<Text>().text = L.GetString("出售");
+            sellButton.onClick.AddListener(() =>
             {
                 Destroy(customBg);
                 SellRealEstate(realEstate);
@@ -107,7 +107,7 @@ namespace MyLife
 
             Button closeButton = Instantiate(MonoSingleton<GameCanvas>.Instance().Option, container);
             closeButton.transform.Find("Text").GetComponent<Text>().text = L.GetString("我再想想");
-            closeButton.GetComponent<Button>().onClick.AddListener(() => { Destroy(customBg); });
+            closeButton.onClick.AddListener(() => { Destroy(customBg); });
 
             MonoSingleton<Dialog>.Instance().AddLast(customBg, AnimType.Scale);
         }

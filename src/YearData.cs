@@ -46,7 +46,7 @@ namespace MyLife
             isEnterPlastic = false;
             // The result is unused, but the call may still advance a shared random sequence, so
             // removing it could change later random outcomes.
-            var tmp = Utility.RandomSequence.Random();
+            Utility.RandomSequence.Random();
             AddictionProbabilityDictionary.Clear();
             IsFirstDoSomethingDictionary.Clear();
             var father = Singleton<PersonCollection>.Instance.FindPerson(person.Father);
