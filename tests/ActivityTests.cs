@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using Random = UnityEngine.Random;
 
-/// <summary>Activities, occupation, assets and the profile, each from its button (issue 5).</summary>
+/// <summary>Activities, occupation, assets and the profile, each from its button.</summary>
 public class ActivityTests
 {
     private static UserInfo User => UserInfo.Instance;
@@ -531,7 +531,7 @@ public class ActivityTests
         {
             Answer(true);
         }
-        // The record comes after the fifth right answer and counts all five (issue 10's slip).
+        // The record comes after the fifth right answer and counts all five.
         Assert.Contains("您当前答对题数：5", TestGame.Screen());
         TestGame.Click("还是算了吧");
 

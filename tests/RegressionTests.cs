@@ -3,13 +3,13 @@ using MyLife;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The first-commit lines mended for giving a wrong result, each seen as a player sees it.</summary>
-public class SlipTests
+/// <summary>Results that once came out wrong, each seen as a player sees it.</summary>
+public class RegressionTests
 {
     private static UserInfo User => UserInfo.Instance;
     private static Person Me => UserInfo.Instance.Me;
 
-    public SlipTests()
+    public RegressionTests()
     {
         TestGame.FreshLife();
     }
