@@ -171,9 +171,9 @@ namespace MyLife
                     break;
             }
             
-            var nb = Instantiate(MonoSingleton<GameCanvas>.Instance().Option, op);
-            nb.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text = Localization.L.GetString("我再想想");
-            nb.onClick.AddListener(() =>
+            var thinkAgainButton = Instantiate(MonoSingleton<GameCanvas>.Instance().Option, op);
+            thinkAgainButton.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text = Localization.L.GetString("我再想想");
+            thinkAgainButton.onClick.AddListener(() =>
             {
                 DestroyCus(customBg);
             });
@@ -263,9 +263,9 @@ namespace MyLife
                     info.text = Utility.Text.Format(Localization.L.GetString("{0}根据诊断，提出了以下治疗方案"), doctorname);  
                     
 
-                    foreach (string ss in sicks)
+                    foreach (string sickName in sicks)
                     {
-                        var mysick = Singleton<Database>.Instance.GetDatabase<SickDatabase>()?.GetSick(ss);
+                        var mysick = Singleton<Database>.Instance.GetDatabase<SickDatabase>()?.GetSick(sickName);
 
                         if (mysick==null)
                             continue;
@@ -274,22 +274,22 @@ namespace MyLife
                         // a roll of 120.8 reads "¥120" while the stored 120.8 is compared against
                         // money.
                         price = UnityEngine.Random.Range(mysick.RangePrice.x, mysick.RangePrice.y);
-                        prices[ss] = price;
+                        prices[sickName] = price;
                         
-                        var co = GameObject.Instantiate(MonoSingleton<GameCanvas>.Instance().Text, dialogContent);
+                        var priceText = GameObject.Instantiate(MonoSingleton<GameCanvas>.Instance().Text, dialogContent);
                         if (UserInfo.Instance.Me.Age > 17)
                         {
-                            co.text = ss+":¥"+(int)price;
+                            priceText.text = sickName+":¥"+(int)price;
                         }
                         else
                         {
-                            co.text = ss;
+                            priceText.text = sickName;
                         }
                     }
 
-                    var go = Instantiate(MonoSingleton<GameCanvas>.Instance().Option, op);
-                    go.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text = Localization.L.GetString("我再想想");
-                    go.onClick.AddListener(() =>
+                    var thinkAgainButton = Instantiate(MonoSingleton<GameCanvas>.Instance().Option, op);
+                    thinkAgainButton.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text = Localization.L.GetString("我再想想");
+                    thinkAgainButton.onClick.AddListener(() =>
                     {
                         DestroyCus(customBg);
                     });

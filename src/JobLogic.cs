@@ -30,10 +30,10 @@ namespace MyLife
 
         public Transform Transform;
 
-        public JobInstance(int salary, Transform instantiate)
+        public JobInstance(int salary, Transform transform)
         {
             Salary = salary;
-            Transform = instantiate;
+            Transform = transform;
         }
     }
 }

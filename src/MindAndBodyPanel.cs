@@ -203,9 +203,9 @@ namespace MyLife
 
 
             Transform container = dialog.Find("OptionContainer");
-            Button goGym = GameObject.Instantiate(GameCanvas.Instance().Option, container);
-            goGym.transform.Find("Text").GetComponent<Text>().text = Localization.L.GetString("练习瑜伽");
-            goGym.onClick.AddListener(() =>
+            Button doYoga = GameObject.Instantiate(GameCanvas.Instance().Option, container);
+            doYoga.transform.Find("Text").GetComponent<Text>().text = Localization.L.GetString("练习瑜伽");
+            doYoga.onClick.AddListener(() =>
             {
                 GoToMeditation(cusDiag);
 

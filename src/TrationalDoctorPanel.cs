@@ -75,34 +75,34 @@ namespace MyLife
 
                 case AlternativeDoctor.Acupuncture:
 
-                    var ac = L.GetString("针灸");
-                    var accPrice = 59;
-                    var accInfo = L.GetString("今天去做一下") + ac;
+                    var acupuncture = L.GetString("针灸");
+                    var acupuncturePrice = 59;
+                    var acupunctureInfo = L.GetString("今天去做一下") + acupuncture;
                     // The second argument is the therapy index that ActionName and the happiness
                     // table in Doit expect. It must stay in step with those switches.
-                    ShowAlternativeDoctor(accPrice, 0, accInfo, costLabel, doit);
+                    ShowAlternativeDoctor(acupuncturePrice, 0, acupunctureInfo, costLabel, doit);
 
                     break;
                 case AlternativeDoctor.Chiropractor:
-                    var ap = L.GetString("按摩");
-                    var apPrice = 113;
-                    var apInfo = L.GetString("今天去做一下") + ap;
-                    ShowAlternativeDoctor(apPrice, 1, apInfo, costLabel, doit);
+                    var massage = L.GetString("按摩");
+                    var massagePrice = 113;
+                    var massageInfo = L.GetString("今天去做一下") + massage;
+                    ShowAlternativeDoctor(massagePrice, 1, massageInfo, costLabel, doit);
 
                     break;
                 case AlternativeDoctor.HomeopathicDoctor:
-                    var fc = L.GetString("足疗");
-                    var fcPrice = 227;
-                    var fcInfo = L.GetString("今天去做一下") + fc;
-                    ShowAlternativeDoctor(fcPrice, 2, fcInfo, costLabel, doit);
+                    var footMassage = L.GetString("足疗");
+                    var footMassagePrice = 227;
+                    var footMassageInfo = L.GetString("今天去做一下") + footMassage;
+                    ShowAlternativeDoctor(footMassagePrice, 2, footMassageInfo, costLabel, doit);
 
 
                     break;
                 case AlternativeDoctor.ColonHydrotherapy:
-                    var shuiliao = L.GetString("水疗");
-                    int shuiliaoPrice = 81;
-                    var shuiliaoInfo = L.GetString("今天去做一下") + shuiliao;
-                    ShowAlternativeDoctor(shuiliaoPrice, 3, shuiliaoInfo, costLabel, doit);
+                    var spa = L.GetString("水疗");
+                    int spaPrice = 81;
+                    var spaInfo = L.GetString("今天去做一下") + spa;
+                    ShowAlternativeDoctor(spaPrice, 3, spaInfo, costLabel, doit);
 
 
                     break;
