@@ -386,8 +386,7 @@ namespace MyLife
             wwwF.AddField("Evaliate", info.Evaliate);
             // History entries are joined with "?" into one field, so an entry that itself contains
             // "?" cannot be split back apart cleanly.
-            string rec = string.Join("?", info.HistoryRecord);
-            wwwF.AddField("HistoryRecord", rec);
+            wwwF.AddField("HistoryRecord", string.Join("?", info.HistoryRecord));
             wwwF.AddField("Sweeters", info.Sweeters.ToString());
             wwwF.AddField("HookTime",info.HookTime);
             wwwF.AddField("VersionNumber",Application.version);
