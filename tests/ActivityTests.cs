@@ -77,7 +77,7 @@ public class ActivityTests
         return int.Parse(Regex.Match(text, Regex.Escape(before) + @"([\d,]+)").Groups[1].Value.Replace(",", ""));
     }
 
-    // 1. Jobs
+    // Jobs
 
     [Fact]
     public void JobsListOneJobPerCompanyNameAndTheMajorsJobsByPayAndTheCourierHires()
@@ -137,7 +137,7 @@ public class ActivityTests
         }
     }
 
-    // 2. Exams and university
+    // Exams and university
 
     [Fact]
     public void CollegeExamScoreOpensTheUniversitiesAndTheParentsPayAtExactlyTheRequiredScore()
@@ -239,7 +239,7 @@ public class ActivityTests
         Assert.Contains(granted ? "录取" : "你的奖学金申请没有被通过！", TestGame.Screen());
     }
 
-    // 3. Military
+    // Military
 
     [Fact]
     public void EnlistingStartsAtTheFirstRankWithItsPay()
@@ -275,7 +275,7 @@ public class ActivityTests
         Clicks("继续", "关闭");
     }
 
-    // 4. Cars, 5. Real estate
+    // Cars, Real estate
 
     [Fact]
     public void SellingACarCreditsItsPriceAndRefreshesTheList()
@@ -329,7 +329,7 @@ public class ActivityTests
         Assert.Empty(Me.MyEstates);
     }
 
-    // 6. Mind and body
+    // Mind and body
 
     /// <summary>Paid every visit, gains on the first of the year only, refused below the fee (equal passes).</summary>
     [Theory]
@@ -379,7 +379,7 @@ public class ActivityTests
         Assert.Equal(0, User.Money);
     }
 
-    // 7. Doctors
+    // Doctors
 
     [Fact]
     public void TheDoctorChargesAdultsAndListsEachIllnessWithItsPrice()
@@ -464,7 +464,7 @@ public class ActivityTests
         Assert.Equal(LifeStatus.Infant, Me.LifeStatus);
     }
 
-    // 8. Alternative therapy
+    // Alternative therapy
 
     [Fact]
     public void FourTherapiesChargeTheirFeesAndGainOnlyOnceAYear()
@@ -490,7 +490,7 @@ public class ActivityTests
         Assert.Contains("你所拥有的钱不足以支付本次理疗的费用针灸", TestGame.Screen());
     }
 
-    // 9. Bar
+    // Bar
 
     [Fact]
     public void TheBarOffersThreeBarsGivesJoyOnceAYearAndAddictionEveryVisit()
@@ -514,7 +514,7 @@ public class ActivityTests
         Assert.Equal(2, User.YearData.AddictionProbabilityDictionary["酒瘾"]);
     }
 
-    // 10. Super brain
+    // Super brain
 
     private static void EnterQuiz()
     {
@@ -590,7 +590,7 @@ public class ActivityTests
         Assert.Equal(1999, User.Money);
     }
 
-    // 11. Profile
+    // Profile
 
     [Fact]
     public void ProfileShowsTheCardAndBarsInTheirColourBands()
